@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Declares no members, so it adds no behaviour to the scene.
+/// </summary>
+public class Initialize_11_Gacha : MonoBehaviour {
+
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+using TMPro;
+
+public class StarCountController : MonoBehaviour
+{
+    TextMeshProUGUI StarCountText;
+    int workStar;
+    Animation anim;
+    bool updateFlg;
+    void Start()
+    {
+        workStar = GameData.UserData.StarCount;
+        StarCountText = transform.Find("StarText").GetComponent<TextMeshProUGUI>();
+        // The "#,0" format adds group separators and keeps a single zero: 1234567 shows as
+        // 1,234,567.
+        StarCountText.text = string.Format("{0:#,0}",workStar);
+        anim = this.GetComponent<Animation>();
+    }
+    void Update()
+    {
+        if (GameData.UserData != null)
+        {
+            if (GameData.UserData.StarCount != workStar)
+            {
+                // The flag is cleared only on a frame where the two counts match.
+                if (updateFlg == false)
+                {
+                    updateFlg = true;
+                    workStar = GameData.UserData.StarCount;
+                    StarCountText.text = string.Format("{0:#,0}",workStar);
+                    anim.Play();
+                }
+            }
+            else
+            {
+                updateFlg = false;
+
+            }
+
+        }
+    }
+}
