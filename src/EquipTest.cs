@@ -287,52 +287,52 @@ public class EquipTest : MonoBehaviour
     /// </summary>
     public void OnClickTopsButton(int num)
     {
-        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeTops(GameData.PlayerMeshObject, num));
+        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeTops(GameData.PlayerMeshObject, num, null, true));
     }
 
     public void OnClickFaceAccButton(int num)
     {
-        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeFaceAcc(GameData.PlayerMeshObject, num));
+        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeFaceAcc(GameData.PlayerMeshObject, num, null, true));
     }
 
     public void OnClickHairAccButton(int num)
     {
-        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeHairAcc(GameData.PlayerMeshObject, num));
+        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeHairAcc(GameData.PlayerMeshObject, num, null, true));
     }
 
     public void OnClickHairFrontButton(int num)
     {
-        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeHairFront(GameData.PlayerMeshObject, num));
+        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeHairFront(GameData.PlayerMeshObject, num, null, true));
     }
 
     public void OnClickHairBackButton(int num)
     {
-        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeHairBack(GameData.PlayerMeshObject, num));
+        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeHairBack(GameData.PlayerMeshObject, num, null, true));
     }
 
     public void OnClickEyeButton(int num)
     {
-        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeEye(GameData.PlayerMeshObject, num));
+        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeEye(GameData.PlayerMeshObject, num, null, true));
     }
 
     public void OnClickMouthButton(int num)
     {
-        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeMouth(GameData.PlayerMeshObject, num));
+        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeMouth(GameData.PlayerMeshObject, num, null, true));
     }
 
     public void OnClickBottomsButton(int num)
     {
-        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeBottoms(GameData.PlayerMeshObject, num));
+        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeBottoms(GameData.PlayerMeshObject, num, null, true));
     }
 
     public void OnClickShoesButton(int num)
     {
-        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeShoes(GameData.PlayerMeshObject, num));
+        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeShoes(GameData.PlayerMeshObject, num, null, true));
     }
 
     public void OnClickSocksButton(int num)
     {
-        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeSocks(GameData.PlayerMeshObject, num));
+        StartCoroutine(SingletonMonoBehaviour<EquipManager>.Instance.ChangeSocks(GameData.PlayerMeshObject, num, null, true));
     }
 
     /// <summary>

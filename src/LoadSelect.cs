@@ -22,7 +22,7 @@ public class LoadSelect : MonoBehaviour
     /// </summary>
     public void LoadScene(int num)
     {
-        Select.area_num = num;
+        Database.area_num = num;
         GameData.UserData.RegionId = num + 1;
         SingletonMonoBehaviour<SceneFadeManager>.Instance.Load("05_Select", 0.3f, true);
     }

@@ -163,7 +163,7 @@ public class PictureBook : MonoBehaviour
         // counted again.
         GameData.CharacterDataList = new List<CharacterData>();
         Debug.Log("初期化しました。リストの数は"+GameData.CharacterDataList.Count);
-        yield return DBAccessManager.Instance.GetCharacterDataAll();
+        yield return DBAccessManager.Instance.GetCharacterData_All();
         if(DBAccessManager.Instance.ErrFlg){yield break;}
         Debug.Log("リストの数は"+GameData.CharacterDataList.Count);
 

@@ -373,7 +373,7 @@ public class Ranking : MonoBehaviour
 	/// Level 0 reads 初段. Negative levels become 級 by absolute value (-3 -&gt; 三級). Positive levels
 	/// are shifted up by one (1 -&gt; 二段), because 0 already stands for the first dan.
 	/// </summary>
-	public string GetLevel(int level)
+	public static string GetLevel(int level)
 	{
 		string levelTxt = "";
 
@@ -397,7 +397,7 @@ public class Ranking : MonoBehaviour
 	/// Writes a positive integer in kanji numerals, e.g. 12 -&gt; 十二, 21 -&gt; 二十一, 110 -&gt; 百十;
 	/// returns 〇 for zero and an empty string for negative input, since the loop never runs.
 	/// </summary>
-	string toKansuji(int number)
+	static string toKansuji(int number)
 	{
 		if (number == 0)
 		{

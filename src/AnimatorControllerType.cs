@@ -1,0 +1,9 @@
+// アニメーターコントローラーの種類
+public enum AnimatorControllerType
+{
+    None,
+    Standing,
+    Battle,
+    Lose,
+    Basic
+}

@@ -1,0 +1,6 @@
+// CPUの状態
+public enum CPUState
+{
+    Normal,
+    Cheat   // ズル(先読み)
+}

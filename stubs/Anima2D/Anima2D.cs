@@ -1,0 +1,14 @@
+// Stand-in for Anima2D: the sprite-mesh asset and the component that shows one on a skinned part.
+using UnityEngine;
+
+namespace Anima2D
+{
+    public class SpriteMesh : Object { }
+
+    public class SpriteMeshInstance : MonoBehaviour
+    {
+        public SpriteMesh spriteMesh;
+        public Color color = new Color(1f, 1f, 1f, 1f);
+        public Material sharedMaterial;
+    }
+}
