@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// BGM・SEの管理
-/// フラグは 2:オン 1:オフ で保存する(ここでは音は鳴らさず、鳴らす音をログに出す)
+/// フラグは 2:オン 1:オフ (保存は呼び出し側)(ここでは音は鳴らさず、鳴らす音をログに出す)
 /// </summary>
 public class AudioManager : SingletonMonoBehaviour<AudioManager>
 {
@@ -17,8 +17,6 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
     public void SetBGMFlag(int flag)
     {
         bgmFlag = flag;
-        SaveData.SetInt(SaveKey.BGMSetting, flag);
-        SaveData.Save();
         if (bgmFlag != ON)
         {
             Debug.Log("BGM停止");
@@ -33,8 +31,6 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
     public void SetSEFlag(int flag)
     {
         seFlag = flag;
-        SaveData.SetInt(SaveKey.SESetting, flag);
-        SaveData.Save();
     }
 
     public int GetSEFlag()

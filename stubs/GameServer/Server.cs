@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using System.Web;
 
 namespace GameServer;
@@ -61,7 +62,7 @@ public class Tables
 
 public sealed class Server
 {
-    static readonly JsonSerializerOptions Opts = new() { IncludeFields = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+    static readonly JsonSerializerOptions Opts = new() { IncludeFields = true, DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
     static readonly JsonSerializerOptions FileOpts = new(Opts) { WriteIndented = true };
     const string DateFormat = "yyyy-MM-dd HH:mm:ss";
     readonly HttpListener listener = new();
@@ -128,7 +129,7 @@ public sealed class Server
             }
             catch (KeyNotFoundException e) { code = 404; body = e.Message; }
             catch (Exception e) { code = 500; body = e.Message; }
-            Console.Error.WriteLine($"GameServer {c.Request.Url.AbsolutePath} -> {code}");
+            if (code != 200) Console.Error.WriteLine($"GameServer {c.Request.Url.AbsolutePath} -> {code} {body}");
             try
             {
                 c.Response.StatusCode = code;

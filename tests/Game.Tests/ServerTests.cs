@@ -139,13 +139,6 @@ public class ServerTests : DbTestBase, IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void UnknownUser_IsAnError()
-    {
-        Run(db.GetUserData(99999));
-        Assert.True(db.ErrFlg);
-    }
-
-    [Fact]
     public void Characters_ComeFromTheSeed()
     {
         Run(db.GetCharacterData_All(0));
@@ -337,6 +330,8 @@ public class ServerTests : DbTestBase, IClassFixture<ServerFixture>
         Run(db.GetAppInfoData());
         Assert.False(db.ErrFlg);
         Assert.Equal("1.0.0", GameData.AppInfoData.appVersion);
+        Run(db.GetUserData(99999)); // 存在しないユーザーもエラー
+        Assert.True(db.ErrFlg);
         Directory.Delete(dir, true);
     }
 }
