@@ -183,7 +183,7 @@ namespace UnityEngine
             if (p.Length == 0) return Color.clear;
             return p[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
         }
-        void SetPixel(int x, int y, Color color)
+        public void SetPixel(int x, int y, Color color)
         {
             if (x >= 0 && y >= 0 && x < width && y < height) Readable[y * width + x] = color;
         }

@@ -1,0 +1,32 @@
+// 01_Splash, 02_DataCheck and 03_Title.
+using UnityEngine;
+
+namespace Host
+{
+    public static class StartupScenes
+    {
+        public static void Splash()
+        {
+            Make.Go("Splash").AddComponent<Initialize_01_Splash>();
+            Make.Text(Make.Go("Canvas"), "Logo", "ご当地キャラ手押し相撲");
+        }
+
+        public static void DataCheck()
+        {
+            var canvas = Make.Go("Canvas");
+            var percent = Make.Text(canvas, "PercentText", "", false);
+            Make.Set(Make.Go("DataCheck").AddComponent<Initialize_02_DataCheck>(), "percent", percent);
+        }
+
+        public static void Title()
+        {
+            // TouchScreen は "Canvas_Title/SafeArea" に名前入力を出す
+            var safeArea = Make.Go("SafeArea", Make.Go("Canvas_Title"));
+            var touch = Make.Go("TouchScreen").AddComponent<TouchScreen>();
+            Make.Button(safeArea, "TouchButton", "タッチしてね", touch.Screen_OnTouch);
+            Make.Text(safeArea, "Logo", "ご当地キャラ手押し相撲");
+            var version = Make.Text(safeArea, "VersionText");
+            Make.Set(Make.Go("Title").AddComponent<Initialize_03_Title>(), "versionText", version);
+        }
+    }
+}
