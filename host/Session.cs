@@ -202,6 +202,11 @@ namespace Host
                 if (!string.IsNullOrEmpty(text)) parts.Add("\"" + text.Replace("\n", "\\n") + "\"");
                 var image = go.GetComponent<Image>();
                 if (image != null && image.enabled && image.sprite != null) parts.Add("(" + image.sprite.name + ")");
+                // 着せ替えの部位: メッシュ名、肌の色、髪の色相
+                var mesh = go.GetComponent<Anima2D.SpriteMeshInstance>();
+                if (mesh != null && (mesh.spriteMesh != null || mesh.color != Color.white))
+                    parts.Add("<" + (mesh.spriteMesh?.name ?? "") + (mesh.color != Color.white ? " color " + mesh.color : "")
+                        + (mesh.sharedMaterial?.GetFloat("_Hue") is float hue && hue != 0 ? " hue " + hue : "") + ">");
                 if (button != null) parts.Add(button.IsInteractable() ? "[button]" : "[button, off]");
                 if (parts.Count > 0) sb.Append(PathOf(t)).Append("  ").AppendLine(string.Join(" ", parts));
             }

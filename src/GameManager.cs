@@ -1206,6 +1206,9 @@ public class GameManager : MonoBehaviour
         SaveData.SetInt("BattleCount", GameData.UserData.battleCount);
         SaveData.SetList<int>("ExamResult", GameData.UserData.examResult);
         SaveData.Save();
+
+        // 変わった段位をサーバーに保存する(UpdateDataの送信はこの判定より前に済んでいる)
+        StartCoroutine(DBAccessManager.Instance.UpdateUserData());
     }
 
     /// <summary>

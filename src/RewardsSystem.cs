@@ -115,7 +115,7 @@ public class RewardsSystem : MonoBehaviour
                 itemName = "コイン+" + itemData.Amount;
                 break;
             case "continueticket":
-                GameData.UserData.MyItemData.PossessionItemList_Ticket[47] += 1;
+                GameData.UserData.MyItemData.PossessionItemList_Ticket[47] += itemData.Amount;
                 itemName = "再戦チケット+" + itemData.Amount;
                 break;
             default:break;

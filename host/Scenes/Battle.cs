@@ -78,7 +78,7 @@ namespace Host
             for (int i = 0; i < 2; i++)
             {
                 var s = sides[i];
-                var panel = Make.Go(s, matching);
+                var panel = Make.Go(s + "Info", matching);
                 Make.Set(slide, s + "UI", panel.transform);
                 Set(s + "MatchingCharacterImg", Make.Image(panel, "CharacterImage"));
                 log.CharaName[i] = Make.Tmp(panel, "CharacterName");
@@ -170,6 +170,11 @@ namespace Host
             var hurt = Make.Go("HurtBox", fighter.gameObject);
             hurt.AddComponent<Collider2D>().isTrigger = true;
             hurt.AddComponent<HurtBox>().parent = fighter.gameObject;
+            // 足元寄りの重心 (CenterOfMass が有効になるたびに Rigidbody2D へ入れる)
+            fighter.gameObject.AddComponent<Rigidbody2D>();
+            var com = Make.Go("CenterOfMass", fighter.gameObject).transform;
+            com.localPosition = new Vector3(0f, -0.5f, 0f);
+            fighter.gameObject.AddComponent<CenterOfMass>().com = com;
         }
 
         static Transform Place(GameObject parent, string name, float x, float y)

@@ -1,5 +1,7 @@
-// 06_Home: what Initialize_06_Home uses (my character's picture, name and prefecture, the TV).
+// 06_Home: what Initialize_06_Home uses (my character's picture, name and prefecture, the TV), the counters, clock and
+// ticket panel, the login bonus and video present roulettes with their ad buttons, share and the secret button.
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace Host
 {
@@ -18,6 +20,12 @@ namespace Host
             var screen = Make.Button(tv, "TVscreen", "");
             Make.Set(tv.AddComponent<TVController>(), "TVscreen", screen.gameObject);
             Make.Set(init, "TV", tv);
+            Counters(safeArea);
+            Rewards(safeArea);
+
+            // 設定画面へ (MenuButton)
+            var menu = Make.Button(safeArea, "MenuButton", "設定");
+            menu.onClick.AddPersistentListener(menu.gameObject.AddComponent<MenuButton>().OnClickMenuButton);
 
             // 下のナビ (最初のホームで作られ、自分で DontDestroyOnLoad する。二つ目は SingletonMonoBehaviour が消す)
             var nav = Make.Go("SceneButtonCanvas").AddComponent<SceneButtonCanvas>();
@@ -29,6 +37,82 @@ namespace Host
             Make.Set(nav, "battleButton", battleButton);
             Make.Set(nav, "rankingButton", Make.Button(nav.gameObject, "RankingButton", "ランキング"));
             Make.Set(nav, "pictureBookButton", Make.Button(nav.gameObject, "PictureBookButton", "ずかん"));
+        }
+
+        // 所持金・スター・時計・チケット・シェア・隠しボタン
+        static void Counters(GameObject safeArea)
+        {
+            var money = Make.Go("Money", safeArea);
+            Make.Image(money, "Icon", Make.Sprite("UI/06_Home/icon_coin_01"));
+            Make.Tmp(money, "MoneyText");
+            money.AddComponent<GameMoneyController>();
+
+            var star = Make.Go("Star", safeArea);
+            Make.Tmp(star, "StarText");
+            star.AddComponent<Animation>();
+            star.AddComponent<StarCountController>();
+
+            var clock = Make.Go("Clock", safeArea);
+            Make.Image(clock, "hour", Make.Blank("clock_hour"));
+            Make.Image(clock, "minite", Make.Blank("clock_minite"));
+            clock.AddComponent<Clock>();
+
+            // パネル自身の表示でトグルするので、ボタンはパネルの外に置く
+            var ticketPanel = Make.Go("TicketPanel", safeArea, false);
+            var ticket = ticketPanel.AddComponent<Ticket>();
+            ticket.text = Make.Text(ticketPanel, "Text");
+            Make.Button(safeArea, "TicketButton", "チケット", ticket.SetTicketVolume);
+
+            var share = Make.Button(safeArea, "ShareButton", "シェア");
+            share.onClick.AddPersistentListener(share.gameObject.AddComponent<ShareButton>().ShareButtonOnClick);
+
+            // DontDestroy の最初の子 (デバッグパネル) を開く
+            var secret = Make.Button(safeArea, "SecretButton", null);
+            secret.onClick.AddPersistentListener(secret.gameObject.AddComponent<SecretButton>().SecretButtonOnClick);
+        }
+
+        // ログインボーナスと動画プレゼントのルーレット (MaioManager / UnityAdsManager が名前で探す)
+        static void Rewards(GameObject safeArea)
+        {
+            var node = Make.Prefab(() =>
+            {
+                var root = Make.Go("RewardNode");
+                Make.Image(root, "Back", Make.Blank("list_reward"));
+                Make.Image(root, "SelectImage", Make.Blank("list_reward_select")).enabled = false;
+                Make.Image(root, "ItemImage");
+                Make.Tmp(root, "Text (TMP)");
+                return root;
+            });
+
+            var login = Make.Go("LoginBonusSystem").AddComponent<LoginBonusSystem>();
+            var panel = Roulette(safeArea, "LoginBonusPanel", login, node, login.OnClickTouchButton);
+            Make.Set(login, "okButton", Make.Button(panel, "OKButton", "OK", login.ConfirmLoginBonusItem, false).gameObject);
+            Make.Set(login, "adButton", Make.Button(panel, "AdButton", "動画を見て2倍", login.DoubleLoginBonusItem, false).gameObject);
+            Make.Set(login, "loginBonusButton", Make.Button(safeArea, "LoginBonusButton", "ログインボーナス", login.StartRoulette, false).gameObject);
+
+            var present = Make.Go("RewardsSystem").AddComponent<RewardsSystem>();
+            panel = Roulette(safeArea, "RewardsPanel", present, node, present.OnClickTouchButton);
+            var ok = Make.Button<bool>(panel, "OKButton", "OK", present.PanelEnable, false);
+            ok.gameObject.SetActive(false);
+            Make.Set(present, "okButton", ok.gameObject);
+
+            // 広告が見られてログインボーナス受け取り済みのときだけボタンを出す
+            var maio = Make.Go("AdButton_Maio", safeArea).AddComponent<AdButton_Maio>();
+            Make.Set(maio, "adButton", Make.Button(maio.gameObject, "AdButton", "動画でプレゼント", maio.OnClickAdButton, false).gameObject);
+            var ads = Make.Go("AdButton_UnityAds", safeArea).AddComponent<AdButton_UnityAds>();
+            Make.Set(ads, "adButton", Make.Button(ads.gameObject, "AdButton", "動画でプレゼント", ads.OnClickAdButton, false).gameObject);
+        }
+
+        // 全面のタッチボタン、ノードの並び、案内テキスト
+        static GameObject Roulette(GameObject safeArea, string name, MonoBehaviour system, GameObject node, UnityAction touch)
+        {
+            var panel = Make.Go(name, safeArea, false);
+            Make.Button(panel, "TouchButton", null, touch);
+            Make.Set(system, "panel", panel);
+            Make.Set(system, "nodeParent", Make.Go("Nodes", panel));
+            Make.Set(system, "nodePrefab", node);
+            Make.Set(system, "panelText", Make.Tmp(panel, "PanelText"));
+            return panel;
         }
     }
 }

@@ -51,19 +51,17 @@ namespace Host
             init.basicAnimCtrl = basic;
             init.battleAnimCtrl = battle;
 
-            var secret = Make.Button(root, "SecretButton", null);
-            secret.onClick.AddPersistentListener(secret.gameObject.AddComponent<SecretButton>().SecretButtonOnClick);
-
-            // プレイヤー情報 (ホームで表示)
+            // プレイヤー情報 (ホームで表示)。ChangeRank が探す "PlayerCanvas/SafeArea/Status" はその中身:
+            // Canvas_PlayerInfo の panel が PlayerCanvas、PlayerCanvasController の panel が SafeArea (表示のまま)
             var info = Make.Kept("Canvas_PlayerInfo").AddComponent<PlayerInfoCanvas>();
-            var panel = Make.Go("Panel", info.gameObject, false);
-            Make.Set(info, "panel", panel);
-            Make.Set(info, "playerStatus", Status(panel));
-
-            var playerCanvas = Make.Kept("PlayerCanvas").AddComponent<PlayerCanvasController>();
-            var safeArea = Make.Go("SafeArea", playerCanvas.gameObject, false);
+            var playerCanvas = Make.Go("PlayerCanvas", info.gameObject, false).AddComponent<PlayerCanvasController>();
+            var safeArea = Make.Go("SafeArea", playerCanvas.gameObject);
+            Make.Set(info, "panel", playerCanvas.gameObject);
             Make.Set(playerCanvas, "panel", safeArea);
-            Status(safeArea);
+            Make.Set(info, "playerStatus", Status(safeArea));
+            // 課金画面へ (ChagesButton: きせかえ中なら衣装を確かめてから)
+            var charges = Make.Button(safeArea, "ChagesButton", "コイン購入");
+            charges.onClick.AddPersistentListener(charges.gameObject.AddComponent<ChagesButton>().OnClickChagesButton);
 
             Make.Button(Make.Kept("ReturnButtonCanvas"), "ReturnButton", "もどる").gameObject.AddComponent<ReturnButton>();
         }
@@ -110,6 +108,11 @@ namespace Host
             Make.Button(panel, "LoginBonus", "ログインボーナス再取得", log.RedoLoginBonusOnClick);
             Make.Button(panel, "GetAll", "全キャラ取得", log.GetAllButtonOnClick);
             Make.Button(panel, "Close", "とじる", log.DebugButtonOnClick);
+            // ボタンの OnClick に当てはめるデバッグ部品
+            Make.Button(panel, "Jewel", "コイン+1000", panel.AddComponent<DebugGetJewel>().GetMoney);
+            var rank = panel.AddComponent<ChangeRank>();
+            Make.Button(panel, "ChangeRankUp", "ランク+1", rank.DebugRankUp);
+            Make.Button(panel, "ChangeRankDown", "ランク-1", rank.DebugRankDown);
         }
     }
 }

@@ -40,6 +40,15 @@ namespace Host
             Make.Set(shop, "nodePrefab", Make.Prefab(() => Node("ItemNode", true)));
             Make.Set(shop, "nodePrefab_ticket", Make.Prefab(() => Node("TicketNode", false)));
 
+            // 所持金・スター (買うと数え下がる)
+            var money = Make.Go("Money", safeArea);
+            Make.Tmp(money, "MoneyText");
+            money.AddComponent<GameMoneyController>();
+            var star = Make.Go("Star", safeArea);
+            Make.Tmp(star, "StarText");
+            star.AddComponent<Animation>();
+            star.AddComponent<StarCountController>();
+
             Make.Button(safeArea, "PurchaseButton", "かう", shop.OnClickPurchaseButton);
             Make.Button(safeArea, "BackButton", "もどる", shop.OnClickReturnButton);
         }

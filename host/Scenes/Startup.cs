@@ -25,6 +25,10 @@ namespace Host
             var touch = Make.Go("TouchScreen").AddComponent<TouchScreen>();
             Make.Button(safeArea, "TouchButton", "タッチしてね", touch.Screen_OnTouch);
             Make.Text(safeArea, "Logo", "ご当地キャラ手押し相撲");
+            // 虹と山が順に起き上がる (DotweenAnimation)
+            var rise = safeArea.AddComponent<DotweenAnimation>();
+            Make.Set(rise, "Rainbow", Make.Image(safeArea, "Rainbow").rectTransform);
+            Make.Set(rise, "Mountains", Make.Image(safeArea, "Mountains").rectTransform);
             var version = Make.Text(safeArea, "VersionText");
             Make.Set(Make.Go("Title").AddComponent<Initialize_03_Title>(), "versionText", version);
         }

@@ -1,0 +1,267 @@
+// Jobs 9, 10, 14 (avatar, shop, navigation and the charges screen) played through the host's scenes.
+using System.Text.Json.Nodes;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests;
+
+public class AvatarShopTests : IDisposable
+{
+    readonly string dir = Path.Combine(Path.GetTempPath(), "ha-avatar-" + Guid.NewGuid().ToString("N"));
+
+    public void Dispose()
+    {
+        if (Directory.Exists(dir)) Directory.Delete(dir, true);
+    }
+
+    static string Do(Session s, string command, bool mine = true)
+    {
+        var result = s.Run(command);
+        Assert.DoesNotContain("no active", result);
+        if (mine) Assert.DoesNotContain("Exception", result);
+        return result;
+    }
+
+    // ボタンでシーンを移り、読み込みが済むまで待つ
+    static void Go(Session s, string button, string scene)
+    {
+        Do(s, "click " + button);
+        s.Run("wait 1");
+        Assert.Equal(scene, s.ActiveScene);
+    }
+
+    static void Ask(Session s, string answer)
+    {
+        Assert.Contains("MessageBox(Clone)/Message  \"この衣装で\\nいいですか？\"", s.Run("screen"));
+        Do(s, "click MessageBox(Clone)/" + answer);
+        s.Run("wait 1");
+    }
+
+    // 新規登録 (千葉県・チーバくん・衣装2) してホームへ。装備はすべて 2 (アクセサリーは 0)
+    Session NewPlayer()
+    {
+        var s = new Session(dir);
+        StubPlayer.Run(1f);
+        foreach (var c in new[] { "click MessageBox(Clone)/OKButton", "wait 1", "click Canvas_Title/SafeArea/TouchButton",
+                     "type NameInput(Clone)/InputField あばたろう", "click NameInput(Clone)/OKButton", "click MessageBox(Clone)/YesButton",
+                     "wait 1", "click Areas/Area2", "click PrefectureButton(Clone)[4]", "click CharacterNode(Clone)",
+                     "click DecisionButton", "click MessageBox(Clone)/YesButton", "wait 1", "click Equip2",
+                     "click MessageBox(Clone)/YesButton", "wait 1" })
+            Do(s, c, false);
+        Assert.Equal("06_Home", s.ActiveScene);
+        return s;
+    }
+
+    Session Returning()
+    {
+        var s = new Session(dir);
+        StubPlayer.Run(1f);
+        Go(s, "Canvas_Title/SafeArea/TouchButton", "06_Home");
+        return s;
+    }
+
+    string ServerFile => Path.Combine(dir, "server", "server.json");
+    JsonNode Tables() => JsonNode.Parse(File.ReadAllText(ServerFile));
+    JsonNode User() => Tables()["Users"][0];
+    JsonNode Items() => Tables()["MyItems"][0];
+    JsonNode Entry() => Tables()["Entries"].AsArray().Single(e => (int)e["UserId"] == 1);
+    int Ticket(int slot) => int.Parse(((string)Items()["PossessionItemListStr_Ticket"]).Split(',')[slot]);
+
+    // 登録したあと、サーバーを止めた状態で保存ファイルを書き換えて再起動する
+    Session ReturningWith(Action<JsonNode> edit)
+    {
+        using (NewPlayer()) { }
+        var t = Tables();
+        edit(t);
+        File.WriteAllText(ServerFile, t.ToJsonString());
+        return Returning();
+    }
+
+    [Fact]
+    public void AvatarListsOwnedItemsTriesOnColoursAndYesSavesTheOutfitAndTheEntry()
+    {
+        using (var s = ReturningWith(t => t["MyItems"][0]["PossessionItemListStr_Tops"] = "3,2"))
+        {
+            Go(s, "SceneButtonCanvas/AvatarButton", "08_Avatar");
+            foreach (var c in new[] { "click Canvas/SafeArea/TypeButton", "click TypeButtons/Tops" }) Do(s, c);
+            var screen = s.Run("screen");
+            Assert.Contains("TypeButtons/Tops  \"トップス\" (bt_type_on) [button]", screen);
+            Assert.Contains("Content/EquipNode(Clone)[0]/icon  (0002_tops_icon)", screen);
+            Assert.Contains("Content/EquipNode(Clone)[1]/icon  (0003_tops_icon)", screen);
+            Assert.DoesNotContain("EquipNode(Clone)[2]", screen);
+
+            foreach (var c in new[] { "click EquipNode(Clone)[1]", "click TypeButtons/HairColor", "click HairColor/Color2/Button",
+                         "click TypeButtons/SkinColor", "click SkinColor/Color3" })
+                Do(s, c);
+            screen = s.Run("screen");
+            Assert.Contains("TypeText  \"はだのいろ\"", screen);
+            Assert.Contains("Player/mesh/tops_body  <0003_tops_body_spritemesh>", screen);
+            Assert.Contains("Player/mesh/hair_back_01  <0002_hair_back_01_spritemesh hue 0.3>", screen);
+            Assert.Contains("Player/mesh/skin  < color RGBA(0.700, 0.500, 0.350, 1.000)>", screen);
+
+            Do(s, "click SceneButtonCanvas/HomeButton");
+            Ask(s, "YesButton");
+            Assert.Equal("06_Home", s.ActiveScene);
+            Assert.Equal(3, (int)Entry()["Tops"]);
+            Assert.Equal("0.3/1/1", (string)Entry()["HairColorStr"]);
+            Assert.Equal("0.7/0.5/0.35", (string)Entry()["SkinColorStr"]);
+        }
+        using (var s = Returning())
+        {
+            var screen = s.Run("screen");
+            Assert.Contains("Player/mesh/tops_body  <0003_tops_body_spritemesh>", screen);
+            Assert.Contains("Player/mesh/hair_front  <0002_hair_front_spritemesh hue 0.3>", screen);
+        }
+    }
+
+    [Theory]
+    [InlineData("SceneButtonCanvas/HomeButton", "06_Home")]
+    [InlineData("SceneButtonCanvas/BattleButton", "07_Battle")]
+    [InlineData("Canvas/SafeArea/ShopButton", "12_Shop")]
+    [InlineData("ChagesButton", "13_Charges")]
+    public void EveryWayOutOfAvatarAsksAndNoLeavesTheOutfitUnsaved(string exit, string scene)
+    {
+        using var s = NewPlayer();
+        Go(s, "SceneButtonCanvas/AvatarButton", "08_Avatar");
+        foreach (var c in new[] { "click Canvas/SafeArea/TypeButton", "click TypeButtons/SkinColor", "click SkinColor/Color3", "click " + exit })
+            Do(s, c);
+        Ask(s, "NoButton");
+        Assert.Equal(scene, s.ActiveScene);
+        Assert.Equal(new Color(1, 1, 1), SaveData.GetClass("EquipData", new EquipData()).SkinColor);
+        Assert.Equal("1/1/1", (string)Entry()["SkinColorStr"]);
+    }
+
+    [Fact]
+    public void CheckEquipDifferenceComparesThePendingOutfitWithTheSavedOne()
+    {
+        using var s = NewPlayer();
+        Go(s, "SceneButtonCanvas/AvatarButton", "08_Avatar");
+        var equip = EquipManager.Instance;
+        var mesh = GameData.PlayerMeshObject;
+        var saved = GameData.UserData.EquipData;
+        Assert.False(equip.CheckEquipDifference());
+
+        // 他のモデルの着せ替え (tmpFlag なし) は数えない
+        equip.StartCoroutine(equip.ChangeTops(mesh, 3, null));
+        Assert.False(equip.CheckEquipDifference());
+        equip.StartCoroutine(equip.ChangeTops(mesh, 3, null, true));
+        Assert.True(equip.CheckEquipDifference());
+        equip.StartCoroutine(equip.ChangeTops(mesh, 2, null, true));
+        Assert.False(equip.CheckEquipDifference());
+
+        equip.ChangeSkinColor(mesh, new Color(1, 1, 1), true);
+        Assert.False(equip.CheckEquipDifference());
+        equip.ChangeSkinColor(mesh, new Color(1, 0.9f, 0.8f), true);
+        Assert.True(equip.CheckEquipDifference());
+        equip.ChangeSkinColor(mesh, saved.SkinColor, true);
+
+        // 髪色は参照で比べる: 同じ値でも別のインスタンスなら変更あり
+        equip.ChangeHairColor(mesh, new HueParam(saved.HairHueParam.hue, saved.HairHueParam.saturation, saved.HairHueParam.value), true);
+        Assert.True(equip.CheckEquipDifference());
+        equip.ChangeHairColor(mesh, saved.HairHueParam, true);
+        Assert.False(equip.CheckEquipDifference());
+
+        // 変えずに出るときは聞かない
+        Go(s, "SceneButtonCanvas/HomeButton", "06_Home");
+        Assert.DoesNotContain("MessageBox", s.Run("screen"));
+    }
+
+    [Fact]
+    public void ShopListsPricesSoldOutAndFittingTriesOnAndBuysWithCoinsAndStars()
+    {
+        using var s = ReturningWith(t => { t["Users"][0]["Money"] = 1000; t["Users"][0]["StarCount"] = 20; });
+        Go(s, "SceneButtonCanvas/AvatarButton", "08_Avatar");
+        Go(s, "Canvas/SafeArea/ShopButton", "12_Shop");
+        // 最初は前髪: 1 コイン 100、2 コイン 300 (持っていて試着中)、3 スター 10
+        var screen = s.Run("screen");
+        Assert.Contains("Tabs/FrontHair  \"まえがみ\" (bt_tab_on) [button]", screen);
+        Assert.Contains("ItemNode(Clone)[0]/icon  (0001_hair_front_icon)", screen);
+        Assert.Contains("ItemNode(Clone)[0]/Price/Text  \"100\"", screen);
+        Assert.Contains("ItemNode(Clone)[0]/Price/Image  (icon_coin_01)", screen);
+        Assert.DoesNotContain("ItemNode(Clone)[0]/SoldOutImage", screen);
+        Assert.Contains("ItemNode(Clone)[1]/SoldOutImage  (soldout)", screen);
+        Assert.Contains("ItemNode(Clone)[1]/FittingImage/Text (TMP)  \"試着中\"", screen);
+        Assert.Contains("ItemNode(Clone)[2]/Price/Image  (icon_coin_02)", screen);
+        Assert.Contains("Money/MoneyText  \"1,000\"", screen);
+
+        // 試着してコインで買う
+        Do(s, "click ItemNode(Clone)[0]");
+        screen = s.Run("screen");
+        Assert.Contains("ItemNode(Clone)[0]/FittingImage  (fitting)", screen);
+        Assert.DoesNotContain("ItemNode(Clone)[1]/FittingImage", screen);
+        Assert.Contains("Player/mesh/hair_front  <0001_hair_front_spritemesh>", screen);
+        Do(s, "click PurchaseButton");
+        Assert.Contains("\"このアイテムを\\n購入しますか？\"", s.Run("screen"));
+        Do(s, "click MessageBox(Clone)/YesButton");
+        Assert.Contains("ItemNode(Clone)[0]/SoldOutImage  (soldout)", s.Run("screen"));
+        Assert.Equal(900, (int)User()["Money"]);
+        Assert.Equal("2,1", (string)Items()["PossessionItemListStr_Hair_Front"]);
+
+        // スターで買う (別の部位)
+        foreach (var c in new[] { "click Tabs/Tops", "click ItemNode(Clone)[2]", "click PurchaseButton", "click MessageBox(Clone)/YesButton", "wait 1" })
+            Do(s, c);
+        Assert.Equal(10, (int)User()["StarCount"]);
+        Assert.Equal("2,3", (string)Items()["PossessionItemListStr_Tops"]);
+        screen = s.Run("screen");
+        Assert.Contains("Money/MoneyText  \"900\"", screen);
+        Assert.Contains("Star/StarText  \"10\"", screen);
+
+        Go(s, "Canvas/SafeArea/BackButton", "08_Avatar");
+    }
+
+    [Fact]
+    public void PurchaseRefusesWhatIsOwnedOrUnaffordableAndTicketsFillTheirSlot()
+    {
+        using var s = ReturningWith(t => { t["Users"][0]["Money"] = 400; t["Users"][0]["StarCount"] = 5; });
+        Go(s, "SceneButtonCanvas/AvatarButton", "08_Avatar");
+        Go(s, "Canvas/SafeArea/ShopButton", "12_Shop");
+        void Buy(string node, string answer = "YesButton")
+        {
+            foreach (var c in new[] { "click " + node, "click PurchaseButton", "click MessageBox(Clone)/" + answer }) Do(s, c);
+        }
+        void Told(string message)
+        {
+            Assert.Contains("MessageBox(Clone)/Message  \"" + message + "\"", s.Run("screen"));
+            Do(s, "click MessageBox(Clone)/OKButton");
+        }
+
+        Buy("ItemNode(Clone)[1]");
+        Told("購入済みです。");
+        Buy("ItemNode(Clone)[2]");
+        Told("スターが不足しています。");
+        Buy("ItemNode(Clone)[0]", "NoButton");
+        Assert.Equal("2", (string)Items()["PossessionItemListStr_Hair_Front"]);
+        Assert.Equal(400, (int)User()["Money"]);
+
+        // チケット (ItemId 12 → 枠 11): 売り切れにならず、払えなくなるまで買える
+        Do(s, "click Tabs/Ticket");
+        Assert.Contains("TicketNode(Clone)[0]/FittingImage  (fitting)", s.Run("screen"));
+        Buy("TicketNode(Clone)[1]");
+        Assert.Equal(1, Ticket(11));
+        Assert.Equal(100, (int)User()["Money"]);
+        Do(s, "click PurchaseButton");
+        Do(s, "click MessageBox(Clone)/YesButton");
+        Told("コインが不足しています。");
+        Assert.Equal(1, Ticket(11));
+    }
+
+    [Fact]
+    public void EachNavButtonLoadsItsSceneAndTheChargesScreenShowsThePlayer()
+    {
+        using var s = NewPlayer();
+        Go(s, "SceneButtonCanvas/AvatarButton", "08_Avatar");
+        Go(s, "SceneButtonCanvas/AvatarButton", "08_Avatar");
+        Go(s, "SceneButtonCanvas/PictureBookButton", "09_PictureBook");
+        Assert.False(GameData.PlayerObjct.activeSelf);
+        Go(s, "ChagesButton", "13_Charges");
+        Assert.True(GameData.PlayerObjct.activeSelf);
+        Assert.Contains("Player/mesh/tops_body  <0002_tops_body_spritemesh>", s.Run("screen"));
+        Go(s, "ChagesButton", "13_Charges");
+        Go(s, "SceneButtonCanvas/RankingButton", "10_Ranking");
+        Go(s, "SceneButtonCanvas/HomeButton", "06_Home");
+        Go(s, "Canvas/SafeArea/MenuButton", "14_Setting");
+        Go(s, "SceneButtonCanvas/HomeButton", "06_Home");
+        Go(s, "SceneButtonCanvas/BattleButton", "07_Battle");
+    }
+}
