@@ -1,14 +1,2 @@
-// アバター画面の種類名
-public enum TypeName
-{
-    Tops,
-    FaceAcc,
-    HairAcc,
-    FrontHair,
-    BackHair,
-    Eye,
-    Mouth,
-    Bottoms,
-    Shoes,
-    Socks
-}
+// アバター画面の種類名 (アイテムの種類と同じ)
+global using TypeName = ItemType;

@@ -42,7 +42,7 @@ namespace Host
             }));
 
             // 髪色・肌色のパレット (MenuObjects の子: 0 髪色, 1 肌色)
-            var menu = Make.Go("MenuObjects", safeArea).AddComponent<MenuObjects>();
+            var menu = Make.Add<MenuObjects>(safeArea);
             var hair = Make.Go("HairColor", menu.gameObject, false);
             for (int i = 0; i < hairColors.Length; i++)
             {
@@ -52,11 +52,7 @@ namespace Host
             }
             var skin = Make.Go("SkinColor", menu.gameObject, false);
             for (int i = 0; i < skinColors.Length; i++)
-            {
-                var color = Make.Button(skin, "Color" + i, null);
-                color.GetComponent<Image>().color = skinColors[i];
-                color.onClick.AddPersistentListener(color.gameObject.AddComponent<ColorButton>().ChangeSkinColor);
-            }
+                Make.Button<ColorButton>(skin, "Color" + i, null, c => c.ChangeSkinColor).GetComponent<Image>().color = skinColors[i];
 
             // 部位を選ぶボタン (開く・閉じる)
             var type = safeArea.AddComponent<SelectType>();

@@ -14,8 +14,8 @@ namespace Host
         public static void Build()
         {
             HitStandIn.Install();
-            Make.Go("Initialize_07_Battle").AddComponent<Initialize_07_Battle>();
-            var gm = Make.Go("GameManager").AddComponent<GameManager>();
+            Make.Add<Initialize_07_Battle>();
+            var gm = Make.Add<GameManager>();
             void Set(string field, object value) => Make.Set(gm, field, value);
 
             var places = Make.Go("Positions");
@@ -50,7 +50,7 @@ namespace Host
             var canvas = Make.Go("Canvas_UI");
             Set("UICanvas", canvas.AddComponent<Canvas>());
             var safe = Make.Go("SafeArea", canvas);
-            var log = Make.Go("LogDisplay", safe).AddComponent<LogDisplay>();
+            var log = Make.Add<LogDisplay>(safe);
             Set("logDisp", log);
             log.Name = new TextMeshProUGUI[2];
             log.Prefecture = new TextMeshProUGUI[2];
@@ -70,7 +70,7 @@ namespace Host
             Set("battleUI", battleUI);
             var star = new RuntimeAnimatorController("RoundStar").AddState("Empty", 1f, loop: true)
                 .AddState("Got", 1f, loop: true).AddTrigger("Empty", "GetRound", "Got");
-            var timer = Make.Go("Timer", battleUI).AddComponent<Timer>();
+            var timer = Make.Add<Timer>(battleUI);
             Make.Set(timer, "timeText", Make.Text(timer.gameObject, "TimeText", "30"));
             Set("timer", timer);
             var nameTexts = new TextMeshProUGUI[2];

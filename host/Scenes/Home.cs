@@ -24,11 +24,10 @@ namespace Host
             Rewards(safeArea);
 
             // 設定画面へ (MenuButton)
-            var menu = Make.Button(safeArea, "MenuButton", "設定");
-            menu.onClick.AddPersistentListener(menu.gameObject.AddComponent<MenuButton>().OnClickMenuButton);
+            Make.Button<MenuButton>(safeArea, "MenuButton", "設定", m => m.OnClickMenuButton);
 
             // 下のナビ (最初のホームで作られ、自分で DontDestroyOnLoad する。二つ目は SingletonMonoBehaviour が消す)
-            var nav = Make.Go("SceneButtonCanvas").AddComponent<SceneButtonCanvas>();
+            var nav = Make.Add<SceneButtonCanvas>();
             Make.Set(nav, "homeButton", Make.Button(nav.gameObject, "HomeButton", "ホーム"));
             Make.Set(nav, "avaterButton", Make.Button(nav.gameObject, "AvatarButton", "きせかえ"));
             var battleButton = Make.Button(nav.gameObject, "BattleButton", "バトル");
@@ -42,15 +41,7 @@ namespace Host
         // 所持金・スター・時計・チケット・シェア・隠しボタン
         static void Counters(GameObject safeArea)
         {
-            var money = Make.Go("Money", safeArea);
-            Make.Image(money, "Icon", Make.Sprite("UI/06_Home/icon_coin_01"));
-            Make.Tmp(money, "MoneyText");
-            money.AddComponent<GameMoneyController>();
-
-            var star = Make.Go("Star", safeArea);
-            Make.Tmp(star, "StarText");
-            star.AddComponent<Animation>();
-            star.AddComponent<StarCountController>();
+            Make.Counters(safeArea, Make.Sprite("UI/06_Home/icon_coin_01"));
 
             var clock = Make.Go("Clock", safeArea);
             Make.Image(clock, "hour", Make.Blank("clock_hour"));
@@ -63,12 +54,10 @@ namespace Host
             ticket.text = Make.Text(ticketPanel, "Text");
             Make.Button(safeArea, "TicketButton", "チケット", ticket.SetTicketVolume);
 
-            var share = Make.Button(safeArea, "ShareButton", "シェア");
-            share.onClick.AddPersistentListener(share.gameObject.AddComponent<ShareButton>().ShareButtonOnClick);
+            Make.Button<ShareButton>(safeArea, "ShareButton", "シェア", b => b.ShareButtonOnClick);
 
             // DontDestroy の最初の子 (デバッグパネル) を開く
-            var secret = Make.Button(safeArea, "SecretButton", null);
-            secret.onClick.AddPersistentListener(secret.gameObject.AddComponent<SecretButton>().SecretButtonOnClick);
+            Make.Button<SecretButton>(safeArea, "SecretButton", null, b => b.SecretButtonOnClick);
         }
 
         // ログインボーナスと動画プレゼントのルーレット (MaioManager / UnityAdsManager が名前で探す)
@@ -84,22 +73,22 @@ namespace Host
                 return root;
             });
 
-            var login = Make.Go("LoginBonusSystem").AddComponent<LoginBonusSystem>();
+            var login = Make.Add<LoginBonusSystem>();
             var panel = Roulette(safeArea, "LoginBonusPanel", login, node, login.OnClickTouchButton);
             Make.Set(login, "okButton", Make.Button(panel, "OKButton", "OK", login.ConfirmLoginBonusItem, false).gameObject);
             Make.Set(login, "adButton", Make.Button(panel, "AdButton", "動画を見て2倍", login.DoubleLoginBonusItem, false).gameObject);
             Make.Set(login, "loginBonusButton", Make.Button(safeArea, "LoginBonusButton", "ログインボーナス", login.StartRoulette, false).gameObject);
 
-            var present = Make.Go("RewardsSystem").AddComponent<RewardsSystem>();
+            var present = Make.Add<RewardsSystem>();
             panel = Roulette(safeArea, "RewardsPanel", present, node, present.OnClickTouchButton);
             var ok = Make.Button<bool>(panel, "OKButton", "OK", present.PanelEnable, false);
             ok.gameObject.SetActive(false);
             Make.Set(present, "okButton", ok.gameObject);
 
             // 広告が見られてログインボーナス受け取り済みのときだけボタンを出す
-            var maio = Make.Go("AdButton_Maio", safeArea).AddComponent<AdButton_Maio>();
+            var maio = Make.Add<AdButton_Maio>(safeArea);
             Make.Set(maio, "adButton", Make.Button(maio.gameObject, "AdButton", "動画でプレゼント", maio.OnClickAdButton, false).gameObject);
-            var ads = Make.Go("AdButton_UnityAds", safeArea).AddComponent<AdButton_UnityAds>();
+            var ads = Make.Add<AdButton_UnityAds>(safeArea);
             Make.Set(ads, "adButton", Make.Button(ads.gameObject, "AdButton", "動画でプレゼント", ads.OnClickAdButton, false).gameObject);
         }
 

@@ -1,6 +1,7 @@
 // 00_Manager: the managers, the shared player and the canvases that stay across every scene.
 using Anima2D;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Host
@@ -27,26 +28,26 @@ namespace Host
             var root = Make.Kept("DontDestroy");
             DebugPanel(root);
 
-            var fade = Make.Go("SceneFadeManager", root).AddComponent<SceneFadeManager>();
+            var fade = Make.Add<SceneFadeManager>(root);
             var fadeImage = Make.Image(fade.gameObject, "FadeImage");
             fadeImage.color = new Color(0, 0, 0, 0);
             Make.Set(fade, "fadeImage", fadeImage);
-            Make.Go("DBAccessManager", root).AddComponent<DBAccessManager>().ServerUrl = serverUrl;
-            Make.Go("AudioManager", root).AddComponent<AudioManager>();
-            Make.Go("Database", root).AddComponent<Database>();
-            var equip = Make.Go("EquipManager", root).AddComponent<EquipManager>();
+            Make.Add<DBAccessManager>(root).ServerUrl = serverUrl;
+            Make.Add<AudioManager>(root);
+            Make.Add<Database>(root);
+            var equip = Make.Add<EquipManager>(root);
             equip.Basic = basic;
             equip.Battle = battle;
-            var users = Make.Go("UserDataManager", root).AddComponent<UserDataManager>();
+            var users = Make.Add<UserDataManager>(root);
             Make.Set(users, "inputPrefab", Prefabs.NameInput);
             Make.Set(users, "messageBoxPrefab", Prefabs.MessageBox);
-            Make.Go("MaioManager", root).AddComponent<MaioManager>();
-            Make.Go("UnityAdsManager", root).AddComponent<UnityAdsManager>();
-            Make.Go("AutoyaManager", root).AddComponent<AutoyaManager>();
+            Make.Add<MaioManager>(root);
+            Make.Add<UnityAdsManager>(root);
+            Make.Add<AutoyaManager>(root);
 
             var player = Player(root);
             BattleScene.Fighter(player.GetComponent<HUM>(), basic, battle);
-            var init = Make.Go("Initialize_00_Manager", root).AddComponent<Initialize_00_Manager>();
+            var init = Make.Add<Initialize_00_Manager>(root);
             init.playerObject = player;
             init.basicAnimCtrl = basic;
             init.battleAnimCtrl = battle;
@@ -60,8 +61,7 @@ namespace Host
             Make.Set(playerCanvas, "panel", safeArea);
             Make.Set(info, "playerStatus", Status(safeArea));
             // 課金画面へ (ChagesButton: きせかえ中なら衣装を確かめてから)
-            var charges = Make.Button(safeArea, "ChagesButton", "コイン購入");
-            charges.onClick.AddPersistentListener(charges.gameObject.AddComponent<ChagesButton>().OnClickChagesButton);
+            Make.Button<ChagesButton>(safeArea, "ChagesButton", "コイン購入", b => b.OnClickChagesButton);
 
             Make.Button(Make.Kept("ReturnButtonCanvas"), "ReturnButton", "もどる").gameObject.AddComponent<ReturnButton>();
         }
@@ -95,24 +95,19 @@ namespace Host
         {
             var panel = Make.Go("DebugPanel", root);
             var log = panel.AddComponent<DebugLog>();
-            Make.Button(panel, "ClearSaveData", "セーブデータ消去", log.ClearSaveData);
-            Make.Button(panel, "Title", "タイトル", log.ReturnToTitle);
-            Make.Button(panel, "Home", "ホーム", log.ReturnToHome);
-            Make.Button(panel, "AreaSelect", "エリア選択", log.LoadAreaSelectScene);
-            Make.Button(panel, "Money", "コイン+10000", log.GetMoney);
-            Make.Button(panel, "Star", "スター+100", log.GetStar);
-            Make.Button(panel, "Ticket", "チケット+1", log.GetTicket);
-            Make.Button(panel, "RankUp", "ランクアップ", log.DebugRankUp);
-            Make.Button(panel, "RankDown", "ランクダウン", log.DebugRankDown);
-            Make.Button(panel, "Invincible", "無敵モード", log.OnClickInvincibleMode);
-            Make.Button(panel, "LoginBonus", "ログインボーナス再取得", log.RedoLoginBonusOnClick);
-            Make.Button(panel, "GetAll", "全キャラ取得", log.GetAllButtonOnClick);
-            Make.Button(panel, "Close", "とじる", log.DebugButtonOnClick);
             // ボタンの OnClick に当てはめるデバッグ部品
-            Make.Button(panel, "Jewel", "コイン+1000", panel.AddComponent<DebugGetJewel>().GetMoney);
+            var jewel = panel.AddComponent<DebugGetJewel>();
             var rank = panel.AddComponent<ChangeRank>();
-            Make.Button(panel, "ChangeRankUp", "ランク+1", rank.DebugRankUp);
-            Make.Button(panel, "ChangeRankDown", "ランク-1", rank.DebugRankDown);
+            foreach (var (name, label, click) in new (string, string, UnityAction)[]
+            {
+                ("ClearSaveData", "セーブデータ消去", log.ClearSaveData), ("Title", "タイトル", log.ReturnToTitle), ("Home", "ホーム", log.ReturnToHome),
+                ("AreaSelect", "エリア選択", log.LoadAreaSelectScene), ("Money", "コイン+10000", log.GetMoney), ("Star", "スター+100", log.GetStar),
+                ("Ticket", "チケット+1", log.GetTicket), ("RankUp", "ランクアップ", log.DebugRankUp), ("RankDown", "ランクダウン", log.DebugRankDown),
+                ("Invincible", "無敵モード", log.OnClickInvincibleMode), ("LoginBonus", "ログインボーナス再取得", log.RedoLoginBonusOnClick),
+                ("GetAll", "全キャラ取得", log.GetAllButtonOnClick), ("Close", "とじる", log.DebugButtonOnClick), ("Jewel", "コイン+1000", jewel.GetMoney),
+                ("ChangeRankUp", "ランク+1", rank.DebugRankUp), ("ChangeRankDown", "ランク-1", rank.DebugRankDown),
+            })
+                Make.Button(panel, name, label, click);
         }
     }
 }

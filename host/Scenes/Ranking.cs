@@ -21,7 +21,7 @@ namespace Host
         {
             Make.Go("Initialize").AddComponent<Initialize_10_Ranking>();
             // SceneButtonCanvas は "Ranking" という名前で探して止める
-            var ranking = Make.Go("Ranking").AddComponent<Ranking>();
+            var ranking = Make.Add<Ranking>();
             var safeArea = Make.Go("SafeArea", Make.Go("Canvas"));
 
             Sprite on = Make.Blank("tab_on"), off = Make.Blank("tab_off"), normal = Make.Blank("rank_normal");

@@ -25,10 +25,10 @@ namespace Host
             Make.Set(Make.Go("Shop_Initialize").AddComponent<Initialize_12_Shop>(), "playerTransform", marker.transform);
 
             // Shop.Start がタブをクリックする (ExecuteEvents)
-            Make.Go("EventSystem").AddComponent<EventSystem>();
+            Make.Add<EventSystem>();
 
             var safeArea = Make.Go("SafeArea", Make.Go("Canvas"));
-            var shop = Make.Go("Shop", safeArea).AddComponent<Shop>();
+            var shop = Make.Add<Shop>(safeArea);
             Make.Set(shop, "onSprite", Make.Blank("bt_tab_on"));
             Make.Set(shop, "offSprite", Make.Blank("bt_tab_off"));
             var tabBar = Make.Go("Tabs", safeArea);
@@ -41,13 +41,7 @@ namespace Host
             Make.Set(shop, "nodePrefab_ticket", Make.Prefab(() => Node("TicketNode", false)));
 
             // 所持金・スター (買うと数え下がる)
-            var money = Make.Go("Money", safeArea);
-            Make.Tmp(money, "MoneyText");
-            money.AddComponent<GameMoneyController>();
-            var star = Make.Go("Star", safeArea);
-            Make.Tmp(star, "StarText");
-            star.AddComponent<Animation>();
-            star.AddComponent<StarCountController>();
+            Make.Counters(safeArea);
 
             Make.Button(safeArea, "PurchaseButton", "かう", shop.OnClickPurchaseButton);
             Make.Button(safeArea, "BackButton", "もどる", shop.OnClickReturnButton);

@@ -22,7 +22,7 @@ namespace Host
         {
             // TouchScreen は "Canvas_Title/SafeArea" に名前入力を出す
             var safeArea = Make.Go("SafeArea", Make.Go("Canvas_Title"));
-            var touch = Make.Go("TouchScreen").AddComponent<TouchScreen>();
+            var touch = Make.Add<TouchScreen>();
             Make.Button(safeArea, "TouchButton", "タッチしてね", touch.Screen_OnTouch);
             Make.Text(safeArea, "Logo", "ご当地キャラ手押し相撲");
             // 虹と山が順に起き上がる (DotweenAnimation)

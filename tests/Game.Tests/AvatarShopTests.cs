@@ -1,81 +1,27 @@
 // Jobs 9, 10, 14 (avatar, shop, navigation and the charges screen) played through the host's scenes.
-using System.Text.Json.Nodes;
 using Host;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests;
 
-public class AvatarShopTests : IDisposable
+public class AvatarShopTests : HostTest
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "ha-avatar-" + Guid.NewGuid().ToString("N"));
+    protected override string Name => "あばたろう";
 
-    public void Dispose()
+    // 登録の手順のほか (自分の画面) では例外も出ない
+    protected override string Do(Session s, params string[] commands)
     {
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
-    }
-
-    static string Do(Session s, string command, bool mine = true)
-    {
-        var result = s.Run(command);
-        Assert.DoesNotContain("no active", result);
-        if (mine) Assert.DoesNotContain("Exception", result);
+        var result = "";
+        foreach (var c in commands) Assert.DoesNotContain("Exception", result = Steps(s, c));
         return result;
     }
 
-    // ボタンでシーンを移り、読み込みが済むまで待つ
-    static void Go(Session s, string button, string scene)
-    {
-        Do(s, "click " + button);
-        s.Run("wait 1");
-        Assert.Equal(scene, s.ActiveScene);
-    }
-
-    static void Ask(Session s, string answer)
+    void Ask(Session s, string answer)
     {
         Assert.Contains("MessageBox(Clone)/Message  \"この衣装で\\nいいですか？\"", s.Run("screen"));
         Do(s, "click MessageBox(Clone)/" + answer);
         s.Run("wait 1");
-    }
-
-    // 新規登録 (千葉県・チーバくん・衣装2) してホームへ。装備はすべて 2 (アクセサリーは 0)
-    Session NewPlayer()
-    {
-        var s = new Session(dir);
-        StubPlayer.Run(1f);
-        foreach (var c in new[] { "click MessageBox(Clone)/OKButton", "wait 1", "click Canvas_Title/SafeArea/TouchButton",
-                     "type NameInput(Clone)/InputField あばたろう", "click NameInput(Clone)/OKButton", "click MessageBox(Clone)/YesButton",
-                     "wait 1", "click Areas/Area2", "click PrefectureButton(Clone)[4]", "click CharacterNode(Clone)",
-                     "click DecisionButton", "click MessageBox(Clone)/YesButton", "wait 1", "click Equip2",
-                     "click MessageBox(Clone)/YesButton", "wait 1" })
-            Do(s, c, false);
-        Assert.Equal("06_Home", s.ActiveScene);
-        return s;
-    }
-
-    Session Returning()
-    {
-        var s = new Session(dir);
-        StubPlayer.Run(1f);
-        Go(s, "Canvas_Title/SafeArea/TouchButton", "06_Home");
-        return s;
-    }
-
-    string ServerFile => Path.Combine(dir, "server", "server.json");
-    JsonNode Tables() => JsonNode.Parse(File.ReadAllText(ServerFile));
-    JsonNode User() => Tables()["Users"][0];
-    JsonNode Items() => Tables()["MyItems"][0];
-    JsonNode Entry() => Tables()["Entries"].AsArray().Single(e => (int)e["UserId"] == 1);
-    int Ticket(int slot) => int.Parse(((string)Items()["PossessionItemListStr_Ticket"]).Split(',')[slot]);
-
-    // 登録したあと、サーバーを止めた状態で保存ファイルを書き換えて再起動する
-    Session ReturningWith(Action<JsonNode> edit)
-    {
-        using (NewPlayer()) { }
-        var t = Tables();
-        edit(t);
-        File.WriteAllText(ServerFile, t.ToJsonString());
-        return Returning();
     }
 
     [Fact]
@@ -84,21 +30,17 @@ public class AvatarShopTests : IDisposable
         using (var s = ReturningWith(t => t["MyItems"][0]["PossessionItemListStr_Tops"] = "3,2"))
         {
             Go(s, "SceneButtonCanvas/AvatarButton", "08_Avatar");
-            foreach (var c in new[] { "click Canvas/SafeArea/TypeButton", "click TypeButtons/Tops" }) Do(s, c);
+            Do(s, "click Canvas/SafeArea/TypeButton", "click TypeButtons/Tops");
             var screen = s.Run("screen");
-            Assert.Contains("TypeButtons/Tops  \"トップス\" (bt_type_on) [button]", screen);
-            Assert.Contains("Content/EquipNode(Clone)[0]/icon  (0002_tops_icon)", screen);
-            Assert.Contains("Content/EquipNode(Clone)[1]/icon  (0003_tops_icon)", screen);
+            Shows(screen, "TypeButtons/Tops  \"トップス\" (bt_type_on) [button]", "Content/EquipNode(Clone)[0]/icon  (0002_tops_icon)",
+                "Content/EquipNode(Clone)[1]/icon  (0003_tops_icon)");
             Assert.DoesNotContain("EquipNode(Clone)[2]", screen);
 
-            foreach (var c in new[] { "click EquipNode(Clone)[1]", "click TypeButtons/HairColor", "click HairColor/Color2/Button",
-                         "click TypeButtons/SkinColor", "click SkinColor/Color3" })
-                Do(s, c);
+            Do(s, "click EquipNode(Clone)[1]", "click TypeButtons/HairColor", "click HairColor/Color2/Button",
+                "click TypeButtons/SkinColor", "click SkinColor/Color3");
             screen = s.Run("screen");
-            Assert.Contains("TypeText  \"はだのいろ\"", screen);
-            Assert.Contains("Player/mesh/tops_body  <0003_tops_body_spritemesh>", screen);
-            Assert.Contains("Player/mesh/hair_back_01  <0002_hair_back_01_spritemesh hue 0.3>", screen);
-            Assert.Contains("Player/mesh/skin  < color RGBA(0.700, 0.500, 0.350, 1.000)>", screen);
+            Shows(screen, "TypeText  \"はだのいろ\"", "Player/mesh/tops_body  <0003_tops_body_spritemesh>",
+                "Player/mesh/hair_back_01  <0002_hair_back_01_spritemesh hue 0.3>", "Player/mesh/skin  < color RGBA(0.700, 0.500, 0.350, 1.000)>");
 
             Do(s, "click SceneButtonCanvas/HomeButton");
             Ask(s, "YesButton");
@@ -110,8 +52,7 @@ public class AvatarShopTests : IDisposable
         using (var s = Returning())
         {
             var screen = s.Run("screen");
-            Assert.Contains("Player/mesh/tops_body  <0003_tops_body_spritemesh>", screen);
-            Assert.Contains("Player/mesh/hair_front  <0002_hair_front_spritemesh hue 0.3>", screen);
+            Shows(screen, "Player/mesh/tops_body  <0003_tops_body_spritemesh>", "Player/mesh/hair_front  <0002_hair_front_spritemesh hue 0.3>");
         }
     }
 
@@ -124,8 +65,7 @@ public class AvatarShopTests : IDisposable
     {
         using var s = NewPlayer();
         Go(s, "SceneButtonCanvas/AvatarButton", "08_Avatar");
-        foreach (var c in new[] { "click Canvas/SafeArea/TypeButton", "click TypeButtons/SkinColor", "click SkinColor/Color3", "click " + exit })
-            Do(s, c);
+        Do(s, "click Canvas/SafeArea/TypeButton", "click TypeButtons/SkinColor", "click SkinColor/Color3", "click " + exit);
         Ask(s, "NoButton");
         Assert.Equal(scene, s.ActiveScene);
         Assert.Equal(new Color(1, 1, 1), SaveData.GetClass("EquipData", new EquipData()).SkinColor);
@@ -175,15 +115,11 @@ public class AvatarShopTests : IDisposable
         Go(s, "Canvas/SafeArea/ShopButton", "12_Shop");
         // 最初は前髪: 1 コイン 100、2 コイン 300 (持っていて試着中)、3 スター 10
         var screen = s.Run("screen");
-        Assert.Contains("Tabs/FrontHair  \"まえがみ\" (bt_tab_on) [button]", screen);
-        Assert.Contains("ItemNode(Clone)[0]/icon  (0001_hair_front_icon)", screen);
-        Assert.Contains("ItemNode(Clone)[0]/Price/Text  \"100\"", screen);
-        Assert.Contains("ItemNode(Clone)[0]/Price/Image  (icon_coin_01)", screen);
+        Shows(screen, "Tabs/FrontHair  \"まえがみ\" (bt_tab_on) [button]", "ItemNode(Clone)[0]/icon  (0001_hair_front_icon)",
+            "ItemNode(Clone)[0]/Price/Text  \"100\"", "ItemNode(Clone)[0]/Price/Image  (icon_coin_01)");
         Assert.DoesNotContain("ItemNode(Clone)[0]/SoldOutImage", screen);
-        Assert.Contains("ItemNode(Clone)[1]/SoldOutImage  (soldout)", screen);
-        Assert.Contains("ItemNode(Clone)[1]/FittingImage/Text (TMP)  \"試着中\"", screen);
-        Assert.Contains("ItemNode(Clone)[2]/Price/Image  (icon_coin_02)", screen);
-        Assert.Contains("Money/MoneyText  \"1,000\"", screen);
+        Shows(screen, "ItemNode(Clone)[1]/SoldOutImage  (soldout)", "ItemNode(Clone)[1]/FittingImage/Text (TMP)  \"試着中\"",
+            "ItemNode(Clone)[2]/Price/Image  (icon_coin_02)", "Money/MoneyText  \"1,000\"");
 
         // 試着してコインで買う
         Do(s, "click ItemNode(Clone)[0]");
@@ -199,13 +135,11 @@ public class AvatarShopTests : IDisposable
         Assert.Equal("2,1", (string)Items()["PossessionItemListStr_Hair_Front"]);
 
         // スターで買う (別の部位)
-        foreach (var c in new[] { "click Tabs/Tops", "click ItemNode(Clone)[2]", "click PurchaseButton", "click MessageBox(Clone)/YesButton", "wait 1" })
-            Do(s, c);
+        Do(s, "click Tabs/Tops", "click ItemNode(Clone)[2]", "click PurchaseButton", "click MessageBox(Clone)/YesButton", "wait 1");
         Assert.Equal(10, (int)User()["StarCount"]);
         Assert.Equal("2,3", (string)Items()["PossessionItemListStr_Tops"]);
         screen = s.Run("screen");
-        Assert.Contains("Money/MoneyText  \"900\"", screen);
-        Assert.Contains("Star/StarText  \"10\"", screen);
+        Shows(screen, "Money/MoneyText  \"900\"", "Star/StarText  \"10\"");
 
         Go(s, "Canvas/SafeArea/BackButton", "08_Avatar");
     }
@@ -216,10 +150,7 @@ public class AvatarShopTests : IDisposable
         using var s = ReturningWith(t => { t["Users"][0]["Money"] = 400; t["Users"][0]["StarCount"] = 5; });
         Go(s, "SceneButtonCanvas/AvatarButton", "08_Avatar");
         Go(s, "Canvas/SafeArea/ShopButton", "12_Shop");
-        void Buy(string node, string answer = "YesButton")
-        {
-            foreach (var c in new[] { "click " + node, "click PurchaseButton", "click MessageBox(Clone)/" + answer }) Do(s, c);
-        }
+        void Buy(string node, string answer = "YesButton") => Do(s, "click " + node, "click PurchaseButton", "click MessageBox(Clone)/" + answer);
         void Told(string message)
         {
             Assert.Contains("MessageBox(Clone)/Message  \"" + message + "\"", s.Run("screen"));

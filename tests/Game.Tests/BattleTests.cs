@@ -8,34 +8,27 @@ using Xunit;
 
 namespace Game.Tests;
 
-public class BattleTests : IDisposable
+public class BattleTests : HostTest
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "hb-battle-" + Guid.NewGuid().ToString("N"));
     Session s;
 
-    public void Dispose()
+    public override void Dispose()
     {
         s?.Dispose();
-        GameData.invincibleMode = false;
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        base.Dispose();
     }
+
+    protected override string Name => "はかた";
 
     // 練習相手を一人 (岐阜県のうながっぱ、段位 level) にしたサーバーで登録してホームへ (千葉県のチーバくん、二段)
     void Start(int opponentLevel, bool noPeriod = false)
     {
-        GameServer.Server.Start(Path.Combine(dir, "server"), 0, noPeriod).Stop();
-        var t = Server(null);
-        t["Entries"] = new JsonArray(t["Entries"][0].DeepClone());
-        t["Entries"][0]["UserLevel"] = opponentLevel;
-        File.WriteAllText(Path.Combine(dir, "server", "server.json"), t.ToJsonString());
-
-        s = new Session(dir);
-        StubPlayer.Run(1f);
-        Do("click MessageBox(Clone)/OKButton", "wait 1", "click Canvas_Title/SafeArea/TouchButton",
-            "type NameInput(Clone)/InputField はかた", "click NameInput(Clone)/OKButton", "click MessageBox(Clone)/YesButton", "wait 1",
-            "click Areas/Area2", "click PrefectureButton(Clone)[4]", "click CharacterNode(Clone)", "click DecisionButton",
-            "click MessageBox(Clone)/YesButton", "wait 1", "click Equip2", "click MessageBox(Clone)/YesButton", "wait 2");
-        Assert.Equal("06_Home", s.ActiveScene);
+        EditServer(t =>
+        {
+            t["Entries"] = new JsonArray(t["Entries"][0].DeepClone());
+            t["Entries"][0]["UserLevel"] = opponentLevel;
+        }, noPeriod);
+        s = NewPlayer(wait: 2);
         UnityEngine.Random.InitState(1);
     }
 
@@ -45,9 +38,7 @@ public class BattleTests : IDisposable
         SaveData.SetInt("BattleCount", 5);
         SaveData.Save();
         s.Dispose();
-        s = new Session(dir);
-        StubPlayer.Run(1f);
-        Do("click Canvas_Title/SafeArea/TouchButton", "wait 2");
+        s = Returning(wait: 2);
         UnityEngine.Random.InitState(1);
         Assert.Contains("BattleButton/RankText  \"ランクバトル\"", Screen());
         Do("click SceneButtonCanvas/BattleButton");
@@ -55,20 +46,17 @@ public class BattleTests : IDisposable
         Do("click MessageBox(Clone)/OKButton");
     }
 
-    void Do(params string[] commands) => Assert.All(commands, c => Assert.DoesNotContain("no active", s.Run(c)));
-    string Screen() => s.Run("screen");
-    // 画面にこれらの行 (パスの末尾と中身) がすべてある
-    void Shows(params string[] lines) { var screen = Screen(); Assert.All(lines, l => Assert.Contains(l, screen)); }
+    void Do(params string[] commands) => Do(s, commands);
+    string Screen() => Screen(s);
+    void Shows(params string[] lines) => Shows(Screen(), lines);
     int Number(string path) => int.Parse(Screen().Split(path + "  \"")[1].Split('"')[0]);
-    JsonNode Server(string table) { var t = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "server", "server.json"))); return table == null ? t : t[table]; }
-    (int, int, int) User(string a, string b, string c) { var u = Server("Users")[0]; return ((int)u[a], (int)u[b], (int)u[c]); }
-    static int Ticket(JsonNode items, int slot) => int.Parse(((string)items[0]["PossessionItemListStr_Ticket"]).Split(',')[slot]);
+    (int, int, int) User(string a, string b, string c) { var u = User(); return ((int)u[a], (int)u[b], (int)u[c]); }
 
     enum Play { Idle, Attack, Dodge }
     static HUM Hum => GameData.PlayerObjct.GetComponent<HUM>();
     static CPU Cpu => GameObject.Find("CPU")?.GetComponent<CPU>();
     static bool Is(Player p, string state) => p.animator.GetCurrentAnimatorStateInfo(0).IsName(state);
-    static void Press(string button) => GameObject.Find("Canvas_UI/SafeArea/BattleUI/" + button).GetComponent<Button>().onClick.Invoke();
+    static void Press(string button) => Find<Button>("Canvas_UI/SafeArea/BattleUI/" + button).onClick.Invoke();
     static bool Over() => new[] { "Canvas_UI/SafeArea/Result", "MessageBox(Clone)", "ContinueMessageBox", "LoseMessageBox" }.Any(p => GameObject.Find(p) != null);
 
     // バトルボタンから決着まで、プレイヤーとして毎フレーム操作する (つっぱり連打 / 何もしない / 相手の攻撃をかわす)
@@ -107,7 +95,7 @@ public class BattleTests : IDisposable
         Fight(Play.Attack, fromHome: false);
         Assert.Equal((2, 0), (Hum.wins, Cpu.wins));
         Assert.All(new[] { "RoundStarPlayer/star1", "RoundStarPlayer/star2", "RoundStarCPU/star1" }, p =>
-            Assert.Equal(p.StartsWith("RoundStarPlayer"), GameObject.Find("BattleUI/" + p).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Got")));
+            Assert.Equal(p.StartsWith("RoundStarPlayer"), Find<Animator>("BattleUI/" + p).GetCurrentAnimatorStateInfo(0).IsName("Got")));
         // 通常は攻撃力30、クリティカルは 30×1.1..1.5
         var log = s.Log.ToList();
         List<float> Hits(string kind) => log.Select((l, i) => (l, i)).Where(p => p.l == kind).Select(p => float.Parse(log[p.i + 1], CultureInfo.InvariantCulture)).ToList();
@@ -122,10 +110,10 @@ public class BattleTests : IDisposable
             "Panel_Ranking/RankBonus  \"20\"", "Panel_Ranking/Money  \"" + points + "\"", "Panel_Ranking/TicketImage  (list_ticket21)",
             "Panel_Ranking/Ticket  \"×1\"", "Result/CharacterIntroduction/WinCharacterName  \"チーバくん\"");
         Assert.Equal((1, points, points), User("WinCount", "Point", "Money"));
-        Assert.Equal(1, Ticket(Server("MyItems"), 20));
-        var entry = Server("Entries").AsArray().Single(e => (int)e["UserId"] == 1);
+        Assert.Equal(1, Ticket(20));
+        var entry = Entry();
         Assert.Equal((1, 0, points), ((int)entry["Win"], (int)entry["Lose"], (int)entry["Point"]));
-        Assert.Equal(points, (int)Server("PrefecturesRecords").AsArray().Single(r => (int)r["PrefecturesId"] == 12)["Point"]);
+        Assert.Equal(points, (int)Tables()["PrefecturesRecords"].AsArray().Single(r => (int)r["PrefecturesId"] == 12)["Point"]);
 
         Do("click Result/ChangeButton");
         Shows("WinCharacterName  \"うながっぱ\"", "Result/ChangeButton  \"自分情報\"");
@@ -148,7 +136,7 @@ public class BattleTests : IDisposable
             "Panel_Ranking/Ticket  \"獲得ならず\"");
         Assert.DoesNotContain("ChangeButton", Screen());
         Assert.Equal((1, 10, 10), User("LoseCount", "Point", "Money"));
-        Assert.Equal(1, (int)Server("Entries").AsArray().Single(e => (int)e["UserId"] == 1)["Lose"]);
+        Assert.Equal(1, (int)Entry()["Lose"]);
     }
 
     [Fact]
@@ -163,14 +151,14 @@ public class BattleTests : IDisposable
         Shows("Panel_NoRanking/ResultText  \"勝ち\"", "Panel_NoRanking/KOs  \"累計戦績:1勝0敗\"", "Panel_NoRanking/RankBonus  \"60\"",
             "Panel_NoRanking/Money  \"" + (110 + time) + "\"");
         Assert.Equal((1, 0, 110 + time), User("WinCount", "Point", "Money"));
-        Assert.Equal(1, Ticket(Server("MyItems"), 20));
+        Assert.Equal(1, Ticket(20));
 
         Do("click Result/HomeButton", "wait 2");
         Fight(Play.Idle);
         s.Run("wait 7");
         Shows("Panel_NoRanking/KOs  \"累計戦績:1勝1敗\"");
         Assert.Equal((1, 0, 120 + time), User("LoseCount", "Point", "Money"));
-        Assert.DoesNotContain(Server("Entries").AsArray(), e => (int)e["UserId"] == 1 && (int)e["Win"] + (int)e["Lose"] > 0);
+        Assert.DoesNotContain(Tables()["Entries"].AsArray(), e => (int)e["UserId"] == 1 && (int)e["Win"] + (int)e["Lose"] > 0);
     }
 
     [Fact]
@@ -211,7 +199,7 @@ public class BattleTests : IDisposable
         Fight(Play.Idle, fromHome: false);
         Shows("ContinueMessageBox/Message/Num  \"×1\"");
         Do("click ContinueMessageBox/Message/YesButton", "wait 1");
-        Assert.Equal(0, Ticket(Server("MyItems"), 47));
+        Assert.Equal(0, Ticket(47));
         Fight(Play.Dodge, fromHome: false);
         Do("click MessageBox(Clone)/OKButton");
         Fight(Play.Dodge, fromHome: false);
@@ -219,7 +207,7 @@ public class BattleTests : IDisposable
         Do("click MessageBox(Clone)/OKButton", "wait 2");
         Assert.Equal("06_Home", s.ActiveScene);
         Shows("LevelFrame/Level  \"三段\"");
-        Assert.Equal(2, (int)Server("Users")[0]["UserLevel"]);
+        Assert.Equal(2, (int)User()["UserLevel"]);
     }
 
     [Fact]
@@ -248,7 +236,7 @@ public class BattleTests : IDisposable
         Shows("\\n一級に落ちました。\"");
         Do("click MessageBox(Clone)/OKButton", "wait 2");
         Shows("LevelFrame/Level  \"一級\"");
-        Assert.Equal(1, Ticket(Server("MyItems"), 47));
+        Assert.Equal(1, Ticket(47));
     }
 
     [Theory]

@@ -3,72 +3,17 @@ using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Host;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests;
 
-public class HomeTests : IDisposable
+public class HomeTests : HostTest
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "he-home-" + Guid.NewGuid().ToString("N"));
-
     // 広告の static な状態は前のテストから残る (ゲームでは 07_Battle の初期化が showed を戻す)
     public HomeTests() => (MaioManager.showed, UnityAdsManager.showed, MaioManager.popupChecked) = (false, false, true);
 
-    public void Dispose()
-    {
-        GameData.invincibleMode = false;   // デバッグパネルで切り替えたものを後のテストへ残さない
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
-    }
-
-    static string Do(Session s, string command)
-    {
-        var result = s.Run(command);
-        Assert.DoesNotContain("no active", result);
-        return result;
-    }
-    static void Do(Session s, params string[] commands) { foreach (var c in commands) Do(s, c); }
-
-    static string Text(string path) => GameObject.Find(path).GetComponent<TMP_Text>().text;
-
-    // 新規登録 (千葉県・チーバくん・衣装2) してホームへ
-    Session NewPlayer()
-    {
-        var s = new Session(dir);
-        StubPlayer.Run(1f);
-        Do(s, "click MessageBox(Clone)/OKButton", "wait 1", "click Canvas_Title/SafeArea/TouchButton",
-            "type NameInput(Clone)/InputField はなこ", "click NameInput(Clone)/OKButton", "click MessageBox(Clone)/YesButton",
-            "wait 1", "click Areas/Area2", "click PrefectureButton(Clone)[4]", "click CharacterNode(Clone)",
-            "click DecisionButton", "click MessageBox(Clone)/YesButton", "wait 1", "click Equip2",
-            "click MessageBox(Clone)/YesButton", "wait 1");
-        Assert.Equal("06_Home", s.ActiveScene);
-        return s;
-    }
-
-    // 登録済みのプレイヤーで起動し、タイトルからホームへ
-    Session Returning()
-    {
-        var s = new Session(dir);
-        StubPlayer.Run(1f);
-        Do(s, "click Canvas_Title/SafeArea/TouchButton", "wait 1");
-        return s;
-    }
-
-    string ServerFile => Path.Combine(dir, "server", "server.json");
-    JsonNode Tables() => JsonNode.Parse(File.ReadAllText(ServerFile));
-    JsonNode User() => Tables()["Users"][0];
     int Money() => (int)User()["Money"];
-    // 再戦チケット (47番)
-    int Tickets() => int.Parse(((string)Tables()["MyItems"][0]["PossessionItemListStr_Ticket"]).Split(',')[47]);
-
-    // サーバーを止めた状態で保存ファイルを書き換える
-    void EditServer(Action<JsonNode> edit)
-    {
-        var t = Tables();
-        edit(t);
-        File.WriteAllText(ServerFile, t.ToJsonString());
-    }
 
     static string Day(int days) => DateTime.Today.AddDays(days).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 
@@ -80,11 +25,9 @@ public class HomeTests : IDisposable
     {
         using var s = NewPlayer();
         var screen = s.Run("screen");
-        foreach (var line in new[] { "Status/PlayerName/NameText  \"はなこ\"", "Status/PrefectureName  \"千葉県\"",
-                     "Character/CharacterName  \"チーバくん\"", "Character/CharacterInfo  \"ご当地キャラ　千葉県\"",
-                     "Character/CharacterImage  (03_12_01)", "Money/MoneyText  \"0\"", "Star/StarText  \"0\"",
-                     "SceneButtonCanvas/BattleButton  \"バトル\" (bt_battele_01) [button]" })
-            Assert.Contains(line, screen);
+        Shows(screen, "Status/PlayerName/NameText  \"はなこ\"", "Status/PrefectureName  \"千葉県\"", "Character/CharacterName  \"チーバくん\"",
+            "Character/CharacterInfo  \"ご当地キャラ　千葉県\"", "Character/CharacterImage  (03_12_01)", "Money/MoneyText  \"0\"", "Star/StarText  \"0\"",
+            "SceneButtonCanvas/BattleButton  \"バトル\" (bt_battele_01) [button]");
         Assert.Matches("TVscreen  \"ランキング開催中\\\\n【期間】\\d+月\\d+日～\\d+月\\d+日 \" \\[button\\]", screen);
         // 着せ替えた姿: 各部位にメッシュ
         Assert.True(GameData.PlayerObjct.activeInHierarchy);
@@ -115,20 +58,18 @@ public class HomeTests : IDisposable
     [InlineData(51, 300, 0)]
     public void AnEndedPeriodGrantsTheRankingRewardOfMyRankOnce(int rank, int coins, int tickets)
     {
-        using (NewPlayer()) { }
-        EditServer(t =>
+        using (var s = ReturningWith(t =>
         {
             EndRunningPeriod(t);
             for (int i = 1; i < rank; i++)
                 t["Entries"].AsArray().Add(new JsonObject { ["UserId"] = 100 + i, ["Period"] = 2, ["Point"] = 10 + i, ["PrefecturesId"] = 1 });
-        });
-        using (var s = Returning())
+        }))
         {
             Assert.Contains("\"ランキングのプレゼントを\\nゲットしました。\"", s.Run("screen"));
             Do(s, "click MessageBox(Clone)/OKButton", "wait 2");
             Assert.Equal(rank, GameData.EntryData.Rank);
-            Assert.Equal((coins, tickets), (Money(), Tickets()));
-            Assert.Equal(1, (int)Tables()["Entries"].AsArray().Single(e => (int)e["UserId"] == 1)["RewardFlg"]);
+            Assert.Equal((coins, tickets), (Money(), Ticket(47)));
+            Assert.Equal(1, (int)Entry()["RewardFlg"]);
         }
         using (var again = Returning()) Assert.DoesNotContain("MessageBox", again.Run("screen"));
         Assert.Equal(coins, Money());
@@ -137,9 +78,7 @@ public class HomeTests : IDisposable
     [Fact]
     public void ACharacterNoLongerOfferedLeadsBackToAreaSelect()
     {
-        using (NewPlayer()) { }
-        EditServer(t => t["Characters"].AsArray().Remove(t["Characters"].AsArray().First(c => (string)c["UniqId"] == "03_12_01")));
-        using var s = Returning();
+        using var s = ReturningWith(t => t["Characters"].AsArray().Remove(t["Characters"].AsArray().First(c => (string)c["UniqId"] == "03_12_01")));
         Assert.Contains("\"あなたのキャラクターは\\n使用出来なくなりました。\"", s.Run("screen"));
         Do(s, "click MessageBox(Clone)/OKButton", "wait 1");
         Assert.Equal("04_SelectArea", s.ActiveScene);
@@ -148,7 +87,7 @@ public class HomeTests : IDisposable
     // ルーレットを回してタッチし、止まるまで待つ。出た賞品が所持金か再戦チケットに加わって保存されたか
     (string item, int amount) Spin(Session s, string panel)
     {
-        int money = Money(), tickets = Tickets();
+        int money = Money(), tickets = Ticket(47);
         Do(s, "click " + panel + "/TouchButton", "wait 12");
         var m = Regex.Match(Text(panel + "/PanelText"), "^(コイン|再戦チケット)\\+(\\d+)\nゲット！$");
         Assert.True(m.Success, Text(panel + "/PanelText"));
@@ -160,7 +99,7 @@ public class HomeTests : IDisposable
     void Granted((string item, int amount) prize, int money, int tickets, int times)
     {
         Assert.Equal(money + (prize.item == "コイン" ? times * prize.amount : 0), Money());
-        Assert.Equal(tickets + (prize.item == "コイン" ? 0 : times * prize.amount), Tickets());
+        Assert.Equal(tickets + (prize.item == "コイン" ? 0 : times * prize.amount), Ticket(47));
     }
 
     [Fact]
@@ -182,7 +121,7 @@ public class HomeTests : IDisposable
         MaioManager.showed = false;
         Do(s, "click SecretButton", "click DebugPanel/LoginBonus", "wait 1", "click LoginBonusButton");
         prize = Spin(s, "LoginBonusPanel");
-        int money = Money(), tickets = Tickets();
+        int money = Money(), tickets = Ticket(47);
         Do(s, "ad skip", "click LoginBonusPanel/AdButton");
         Assert.Contains("MessageBox(Clone)/Message  \"最後まで見ないと\\n２倍にならないよ。\"", s.Run("screen"));
         Granted(prize, money, tickets, 0);
@@ -230,12 +169,11 @@ public class HomeTests : IDisposable
         Do(s, "click DebugPanel/Close");
         var screen = s.Run("screen");
         Assert.DoesNotContain("DebugPanel", screen);
-        Assert.Contains("LevelFrame/Level  \"四段\"", screen);
-        Assert.Contains("Money/MoneyText  \"11,000\"", screen);
+        Shows(screen, "LevelFrame/Level  \"四段\"", "Money/MoneyText  \"11,000\"");
         Assert.True(GameData.invincibleMode);
         // 1 段から +1 +1 +1 -1、所持金 +10000 +1000、スター +100、チケット各 +1、今回の出場データにも
-        var (user, entry) = (User(), Tables()["Entries"].AsArray().Single(e => (int)e["UserId"] == 1));
-        Assert.Equal((11000, 100, 3, 3, 1), ((int)user["Money"], (int)user["StarCount"], (int)user["UserLevel"], (int)entry["UserLevel"], Tickets()));
+        var (user, entry) = (User(), Entry());
+        Assert.Equal((11000, 100, 3, 3, 1), ((int)user["Money"], (int)user["StarCount"], (int)user["UserLevel"], (int)entry["UserLevel"], Ticket(47)));
 
         Do(s, "click SecretButton", "click DebugPanel/GetAll", "wait 1");
         var owned = ((string)User()["MyCharacterDataListStr"]).Split(',');

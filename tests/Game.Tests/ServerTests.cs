@@ -1,7 +1,6 @@
 // DBAccessManager against the GameServer stand-in, started in-process on a free loopback port.
 using System.Collections;
 using System.Reflection;
-using System.Text.Json.Nodes;
 using GameServer;
 using TMPro;
 using UnityEngine;
@@ -79,6 +78,9 @@ public abstract class DbTestBase
         Assert.False(db.ErrFlg);
         return GameData.UserData.UserId;
     }
+
+    // 今回・前回・次回の開催回
+    protected void Periods() { Run(db.GetCurrentPeriodData()); Run(db.GetPrevPeriodData()); Run(db.GetNextPeriodData()); }
 
     // ホーム画面と同じ順に開催回と出場データを取る
     protected void Enter()
@@ -179,9 +181,7 @@ public class ServerTests : DbTestBase, IClassFixture<ServerFixture>
     [Fact]
     public void Periods_OneEndedOneRunningOneNext()
     {
-        Run(db.GetCurrentPeriodData());
-        Run(db.GetPrevPeriodData());
-        Run(db.GetNextPeriodData());
+        Periods();
         Assert.Equal(1, GameData.CurrentPeriodData.Enable);
         Assert.Equal(GameData.CurrentPeriodData.Period - 1, GameData.PrevPeriodData.Period);
         Assert.Equal(GameData.CurrentPeriodData.Period + 1, GameData.NextPeriodData.Period);
@@ -297,10 +297,7 @@ public class ServerTests : DbTestBase, IClassFixture<ServerFixture>
         server.Stop();
 
         // 最終ログインを昨日にして、同じデータで起動し直す
-        var file = Path.Combine(dir, "server.json");
-        var tables = JsonNode.Parse(File.ReadAllText(file));
-        tables["Users"][0]["LastLoginDate"] = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
-        File.WriteAllText(file, tables.ToJsonString());
+        HostTest.Edit(Path.Combine(dir, "server.json"), t => t["Users"][0]["LastLoginDate"] = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss"));
         server = Server.Start(dir);
         db.ServerUrl = server.Url;
         Run(db.UpdateLoginDate());
@@ -343,9 +340,7 @@ public class NoPeriodServerTests : DbTestBase, IClassFixture<NoPeriodFixture>
     [Fact]
     public void Periods_NoneRunning()
     {
-        Run(db.GetCurrentPeriodData());
-        Run(db.GetPrevPeriodData());
-        Run(db.GetNextPeriodData());
+        Periods();
         Assert.Equal(0, GameData.CurrentPeriodData.Enable);
         Assert.Equal(GameData.PrevPeriodData.Period, GameData.CurrentPeriodData.Period);
         Assert.Equal(GameData.CurrentPeriodData.Period + 1, GameData.NextPeriodData.Period);

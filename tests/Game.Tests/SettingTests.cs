@@ -1,5 +1,4 @@
 // Job 13 (settings) and job 17 (screen parts) played through the host's scenes, as typed commands.
-using System.Text.Json.Nodes;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,49 +6,24 @@ using Xunit;
 
 namespace Game.Tests;
 
-public class SettingTests : IDisposable
+public class SettingTests : HostTest
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "hq-setting-" + Guid.NewGuid().ToString("N"));
-
-    public void Dispose()
+    public override void Dispose()
     {
         UnityEngine.Screen.width = 750;
         UnityEngine.Screen.height = 1334;
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        base.Dispose();
     }
 
-    static void Do(Session s, string command) => Assert.DoesNotContain("no active", s.Run(command));
-
-    static string Screen(Session s) => s.Run("screen");
-
-    Session Launch()
-    {
-        var s = new Session(dir);
-        StubPlayer.Run(1f);
-        return s;
-    }
+    protected override string Name => "たろう";
 
     // 初回は登録してホームへ、二回目からはタイトルからホームへ。ホームの「設定」で設定画面
     Session ToSettings(bool registered = false)
     {
-        var s = Launch();
-        var steps = registered ? new[] { "click Canvas_Title/SafeArea/TouchButton" } : new[]
-        {
-            "click MessageBox(Clone)/OKButton", "wait 1", "click Canvas_Title/SafeArea/TouchButton",
-            "type NameInput(Clone)/InputField たろう", "click NameInput(Clone)/OKButton", "click MessageBox(Clone)/YesButton", "wait 1",
-            "click Areas/Area2", "click PrefectureButton(Clone)[4]", "click CharacterNode(Clone)", "click DecisionButton",
-            "click MessageBox(Clone)/YesButton", "wait 1", "click Equip2", "click MessageBox(Clone)/YesButton",
-        };
-        foreach (var step in steps) Do(s, step);
-        s.Run("wait 2");
-        Assert.Equal("06_Home", s.ActiveScene);
-        Do(s, "click MenuButton");
-        s.Run("wait 1");
-        Assert.Equal("14_Setting", s.ActiveScene);
+        var s = registered ? Returning(wait: 2) : NewPlayer(wait: 2);
+        Go(s, "MenuButton", "14_Setting");
         return s;
     }
-
-    static T Find<T>(string path) => GameObject.Find(path).GetComponent<T>();
 
     [Fact]
     public void ShowsTheIdAndNameAndSoundSwitchesAreKeptAcrossARestart()
@@ -57,10 +31,8 @@ public class SettingTests : IDisposable
         using (var s = ToSettings())
         {
             var screen = Screen(s);
-            Assert.Contains("UserInfo/UserID  \"XZ1HP\"", screen);
-            Assert.Contains("UserInfo/UserName  \"たろう\"", screen);
-            Assert.Contains("Menu/BGMOnButton  \"BGM ON\" (bt_on)", screen);
-            Assert.Contains("Menu/SEOffButton  \"SE OFF\" (bt_off)", screen);
+            Shows(screen, "UserInfo/UserID  \"XZ1HP\"", "UserInfo/UserName  \"たろう\"", "Menu/BGMOnButton  \"BGM ON\" (bt_on)",
+                "Menu/SEOffButton  \"SE OFF\" (bt_off)");
 
             Do(s, "click Menu/BGMOffButton");
             Do(s, "click Menu/SEOffButton");
@@ -68,16 +40,13 @@ public class SettingTests : IDisposable
             var audio = SingletonMonoBehaviour<AudioManager>.Instance;
             Assert.Equal((1, 1), (audio.GetBGMFlag(), audio.GetSEFlag()));
             screen = Screen(s);
-            Assert.Contains("Menu/BGMOnButton  \"BGM ON\" (bt_off)", screen);
-            Assert.Contains("Menu/BGMOffButton  \"BGM OFF\" (bt_on)", screen);
-            Assert.Contains("Menu/SEOffButton  \"SE OFF\" (bt_on)", screen);
+            Shows(screen, "Menu/BGMOnButton  \"BGM ON\" (bt_off)", "Menu/BGMOffButton  \"BGM OFF\" (bt_on)", "Menu/SEOffButton  \"SE OFF\" (bt_on)");
         }
         using (var s = ToSettings(registered: true))
         {
             Assert.DoesNotContain("BGM再生: Title", s.Log);
             var screen = Screen(s);
-            Assert.Contains("Menu/BGMOffButton  \"BGM OFF\" (bt_on)", screen);
-            Assert.Contains("Menu/SEOnButton  \"SE ON\" (bt_off)", screen);
+            Shows(screen, "Menu/BGMOffButton  \"BGM OFF\" (bt_on)", "Menu/SEOnButton  \"SE ON\" (bt_off)");
 
             // オンに戻すとホームで鳴っていた曲が再開する
             Do(s, "click Menu/BGMOnButton");
@@ -106,17 +75,13 @@ public class SettingTests : IDisposable
 
             Do(s, "type NameInput(Clone)/InputField じ ろう");
             Do(s, "click NameInput(Clone)/OKButton");
-            Do(s, "click MessageBox(Clone)/YesButton");
-            s.Run("wait 1");
-            Assert.Equal("14_Setting", s.ActiveScene);
+            Go(s, "MessageBox(Clone)/YesButton", "14_Setting");
             var screen = Screen(s);
-            Assert.Contains("UserInfo/UserName  \"じろう\"", screen);
-            Assert.Contains("PlayerName/NameText  \"じろう\"", screen);
+            Shows(screen, "UserInfo/UserName  \"じろう\"", "PlayerName/NameText  \"じろう\"");
             Assert.DoesNotContain("NameInput", screen);
         }
-        var tables = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "server", "server.json")));
-        Assert.Equal("じろう", (string)tables["Users"][0]["UserName"]);
-        Assert.Contains(tables["Entries"].AsArray(), e => (int)e["UserId"] == 1 && (string)e["UserName"] == "じろう");
+        Assert.Equal("じろう", (string)User()["UserName"]);
+        Assert.Contains(Tables()["Entries"].AsArray(), e => (int)e["UserId"] == 1 && (string)e["UserName"] == "じろう");
     }
 
     [Fact]
@@ -162,7 +127,7 @@ public class SettingTests : IDisposable
         Assert.DoesNotContain("SafeArea/CharacterList/", Screen(s));
         Do(s, "click Menu/CharacterListButton");
         var text = File.ReadAllText(Path.Combine(StubPlayer.AssetsRoot, "Assets/AssetBundleMaterials/Descriptions/CharacterList.txt")).TrimStart('\uFEFF');
-        Assert.Equal(text, Find<TMPro.TextMeshProUGUI>("Canvas_UI/SafeArea/CharacterList/Scroll View/Viewport/Content/Text").text);
+        Assert.Equal(text, Text("Canvas_UI/SafeArea/CharacterList/Scroll View/Viewport/Content/Text"));
         Assert.Contains("チーバくん", Screen(s));
 
         var content = GameObject.Find("Canvas_UI/SafeArea/CharacterList/Scroll View/Viewport/Content").transform;
@@ -171,9 +136,7 @@ public class SettingTests : IDisposable
         Assert.DoesNotContain("SafeArea/CharacterList/", Screen(s));
         Assert.Equal(Vector3.zero, content.localPosition);
 
-        Do(s, "click Menu/ReturnTitleButton");
-        s.Run("wait 2");
-        Assert.Equal("03_Title", s.ActiveScene);
+        Go(s, "Menu/ReturnTitleButton", "03_Title", wait: 2);
     }
 
     [Fact]
