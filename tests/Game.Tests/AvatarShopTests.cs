@@ -9,7 +9,7 @@ public class AvatarShopTests : HostTest
 {
     protected override string Name => "あばたろう";
 
-    // 登録の手順のほか (自分の画面) では例外も出ない
+    // 登録の手順でも自分の画面でも例外は出ない
     protected override string Do(Session s, params string[] commands)
     {
         var result = "";

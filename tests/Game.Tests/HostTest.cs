@@ -51,14 +51,14 @@ public abstract class HostTest : IDisposable
     protected virtual string Name => "はなこ";
 
     // 初回: 最新データにしました → タイトル → 名前 → ちいき → 千葉県 → チーバくん → 衣装2 (装備はすべて 2、アクセサリーは 0) → ホーム
-    protected static void Register(Session s, string name, int wait = 1)
+    protected void Register(Session s, string name, int wait = 1)
     {
-        Steps(s, "click MessageBox(Clone)/OKButton", "wait 1", "click Canvas_Title/SafeArea/TouchButton",
+        Do(s, "click MessageBox(Clone)/OKButton", "wait 1", "click Canvas_Title/SafeArea/TouchButton",
             "type NameInput(Clone)/InputField " + name, "click NameInput(Clone)/OKButton", "click MessageBox(Clone)/YesButton", "wait 1",
             "click Areas/Area2", "click PrefectureButton(Clone)[4]", "click CharacterNode(Clone)", "click DecisionButton",
             "click MessageBox(Clone)/YesButton", "wait 1");
         Assert.Equal("15_EquipSelect", s.ActiveScene);
-        Steps(s, "click Equip2", "click MessageBox(Clone)/YesButton", "wait " + wait);
+        Do(s, "click Equip2", "click MessageBox(Clone)/YesButton", "wait " + wait);
         Assert.Equal("06_Home", s.ActiveScene);
     }
 

@@ -145,7 +145,7 @@ public class ServerTests : DbTestBase, IClassFixture<ServerFixture>
     {
         Run(db.GetCharacterData_All(0));
         var all = GameData.CharacterDataList;
-        Assert.InRange(all.Count, 5, 8);
+        Assert.Equal(15, all.Count);
         Assert.True(all.Select(c => c.RegionId).Distinct().Count() >= 3);
         foreach (var name in new[] { "うながっぱ", "出世大名家康くん", "出世法師直虎ちゃん" }) Assert.Contains(all, c => c.CharacterName == name);
         Assert.All(all, c => Assert.Equal($"{c.RegionId:00}_{c.PrefecturesId:00}_{c.CharacterId:00}", c.UniqId));
