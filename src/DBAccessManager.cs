@@ -17,8 +17,6 @@ public class DBAccessManager : SingletonMonoBehaviour<DBAccessManager>
 
     [SerializeField] private string serverUrl;
 
-    public string ServerUrl { get { return serverUrl; } set { serverUrl = value; } }
-
     // 直前の通信でエラーが起きたか
     public bool ErrFlg { get; private set; }
 

@@ -69,9 +69,6 @@ public static class GameData
         Animator animator = PlayerObjct.GetComponent<Animator>();
         switch (type)
         {
-            case AnimatorControllerType.None:
-                animator.runtimeAnimatorController = null;
-                break;
             case AnimatorControllerType.Basic:
                 animator.runtimeAnimatorController = BasicAnimCtrl;
                 break;

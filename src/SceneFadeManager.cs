@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class SceneFadeManager : SingletonMonoBehaviour<SceneFadeManager>
 {
-    // 画面全体を覆うフェード用の画像(無い場合は時間を待つだけ)
+    // 画面全体を覆うフェード用の画像
     [SerializeField] private Image fadeImage;
 
     /// <summary>
@@ -16,8 +16,6 @@ public class SceneFadeManager : SingletonMonoBehaviour<SceneFadeManager>
     /// </summary>
     public void Load(string sceneName, float interval = 0.3f, bool flag = false)
     {
-        // 途中のフェードは止めて、後から呼ばれた遷移を行う
-        StopAllCoroutines();
         StartCoroutine(LoadScene(sceneName, interval));
     }
 
@@ -43,7 +41,6 @@ public class SceneFadeManager : SingletonMonoBehaviour<SceneFadeManager>
 
     private void SetAlpha(float alpha)
     {
-        if (fadeImage == null) return;
         Color color = fadeImage.color;
         color.a = alpha;
         fadeImage.color = color;

@@ -625,7 +625,7 @@ public class Shop : MonoBehaviour
     public void OnClickTopsButton(int num,string partname)
     {
         currentItemData = GameData.ItemDataList.Find(x => x.ItemType == partname && x.ItemId == num);
-        StartCoroutine(EquipManager.Instance.ChangeTops(GameData.PlayerMeshObject, num, null, true));
+        StartCoroutine(EquipManager.Instance.ChangeTops(GameData.PlayerMeshObject, num, null));
         ChangeFittingIcon(currentEquip_Tops, num);
         currentEquip_Tops = num;
     }
@@ -633,7 +633,7 @@ public class Shop : MonoBehaviour
     public void OnClickFaceAccButton(int num, string partname)
     {
         currentItemData = GameData.ItemDataList.Find(x => x.ItemType == partname && x.ItemId == num);
-        StartCoroutine(EquipManager.Instance.ChangeFaceAcc(GameData.PlayerMeshObject, num, null, true));
+        StartCoroutine(EquipManager.Instance.ChangeFaceAcc(GameData.PlayerMeshObject, num, null));
         ChangeFittingIcon(currentEquip_FaceAcc, num);
         currentEquip_FaceAcc = num;
     }
@@ -641,7 +641,7 @@ public class Shop : MonoBehaviour
     public void OnClickHairAccButton(int num, string partname)
     {
         currentItemData = GameData.ItemDataList.Find(x => x.ItemType == partname && x.ItemId == num);
-        StartCoroutine(EquipManager.Instance.ChangeHairAcc(GameData.PlayerMeshObject, num, null, true));
+        StartCoroutine(EquipManager.Instance.ChangeHairAcc(GameData.PlayerMeshObject, num, null));
         ChangeFittingIcon(currentEquip_HairAcc, num);
         currentEquip_HairAcc = num;
 
@@ -650,7 +650,7 @@ public class Shop : MonoBehaviour
     public void OnClickHairFrontButton(int num, string partname)
     {
         currentItemData = GameData.ItemDataList.Find(x => x.ItemType == partname && x.ItemId == num);
-        StartCoroutine(EquipManager.Instance.ChangeHairFront(GameData.PlayerMeshObject, num, null, true));
+        StartCoroutine(EquipManager.Instance.ChangeHairFront(GameData.PlayerMeshObject, num, null));
         ChangeFittingIcon(currentEquip_FrontHair, num);
         currentEquip_FrontHair = num;
     }
@@ -658,7 +658,7 @@ public class Shop : MonoBehaviour
     public void OnClickHairBackButton(int num, string partname)
     {
         currentItemData = GameData.ItemDataList.Find(x => x.ItemType == partname && x.ItemId == num);
-        StartCoroutine(EquipManager.Instance.ChangeHairBack(GameData.PlayerMeshObject, num, null, true));
+        StartCoroutine(EquipManager.Instance.ChangeHairBack(GameData.PlayerMeshObject, num, null));
         ChangeFittingIcon(currentEquip_BackHair, num);
         currentEquip_BackHair = num;
     }
@@ -666,7 +666,7 @@ public class Shop : MonoBehaviour
     public void OnClickEyeButton(int num, string partname)
     {
         currentItemData = GameData.ItemDataList.Find(x => x.ItemType == partname && x.ItemId == num);
-        StartCoroutine(EquipManager.Instance.ChangeEye(GameData.PlayerMeshObject, num, null, true));
+        StartCoroutine(EquipManager.Instance.ChangeEye(GameData.PlayerMeshObject, num, null));
         ChangeFittingIcon(currentEquip_Eye, num);
         currentEquip_Eye = num;
     }
@@ -674,7 +674,7 @@ public class Shop : MonoBehaviour
     public void OnClickMouthButton(int num, string partname)
     {
         currentItemData = GameData.ItemDataList.Find(x => x.ItemType == partname && x.ItemId == num);
-        StartCoroutine(EquipManager.Instance.ChangeMouth(GameData.PlayerMeshObject, num, null, true));
+        StartCoroutine(EquipManager.Instance.ChangeMouth(GameData.PlayerMeshObject, num, null));
         ChangeFittingIcon(currentEquip_Mouth, num);
         currentEquip_Mouth = num;
     }
@@ -682,7 +682,7 @@ public class Shop : MonoBehaviour
     public void OnClickBottomsButton(int num, string partname)
     {
         currentItemData = GameData.ItemDataList.Find(x => x.ItemType == partname && x.ItemId == num);
-        StartCoroutine(EquipManager.Instance.ChangeBottoms(GameData.PlayerMeshObject, num, null, true));
+        StartCoroutine(EquipManager.Instance.ChangeBottoms(GameData.PlayerMeshObject, num, null));
         ChangeFittingIcon(currentEquip_Bottoms, num);
         currentEquip_Bottoms = num;
     }
@@ -690,7 +690,7 @@ public class Shop : MonoBehaviour
     public void OnClickShoesButton(int num, string partname)
     {
         currentItemData = GameData.ItemDataList.Find(x => x.ItemType == partname && x.ItemId == num);
-        StartCoroutine(EquipManager.Instance.ChangeShoes(GameData.PlayerMeshObject, num, null, true));
+        StartCoroutine(EquipManager.Instance.ChangeShoes(GameData.PlayerMeshObject, num, null));
         ChangeFittingIcon(currentEquip_Shoes, num);
         currentEquip_Shoes = num;
     }
@@ -698,7 +698,7 @@ public class Shop : MonoBehaviour
     public void OnClickSocksButton(int num, string partname)
     {
         currentItemData = GameData.ItemDataList.Find(x => x.ItemType == partname && x.ItemId == num);
-        StartCoroutine(EquipManager.Instance.ChangeSocks(GameData.PlayerMeshObject, num, null, true));
+        StartCoroutine(EquipManager.Instance.ChangeSocks(GameData.PlayerMeshObject, num, null));
         ChangeFittingIcon(currentEquip_Socks, num);
         currentEquip_Socks = num;
     }

@@ -197,10 +197,8 @@ namespace Host
         static GameObject ExamBox(GameObject parent, string name, string text)
         {
             var box = Make.Go(name, parent, false);
-            Make.Image(box, "Back");
             var message = Make.Go("Message", box);
             Make.Tmp(message, "Text", text);
-            Make.Image(message, "TicketIcon");
             Make.Tmp(message, "Num");
             return message;
         }

@@ -6,7 +6,6 @@ namespace Host
         public static void Build()
         {
             Make.Go("Charges").AddComponent<Initialize_13_Charges>();
-            Make.Text(Make.Go("SafeArea", Make.Go("Canvas")), "Title", "ショップ");
         }
     }
 }

@@ -41,7 +41,7 @@ namespace Host
         // 所持金・スター・時計・チケット・シェア・隠しボタン
         static void Counters(GameObject safeArea)
         {
-            Make.Counters(safeArea, Make.Sprite("UI/06_Home/icon_coin_01"));
+            Make.Counters(safeArea);
 
             var clock = Make.Go("Clock", safeArea);
             Make.Image(clock, "hour", Make.Blank("clock_hour"));
@@ -66,7 +66,6 @@ namespace Host
             var node = Make.Prefab(() =>
             {
                 var root = Make.Go("RewardNode");
-                Make.Image(root, "Back", Make.Blank("list_reward"));
                 Make.Image(root, "SelectImage", Make.Blank("list_reward_select")).enabled = false;
                 Make.Image(root, "ItemImage");
                 Make.Tmp(root, "Text (TMP)");

@@ -32,7 +32,7 @@ namespace Host
             var fadeImage = Make.Image(fade.gameObject, "FadeImage");
             fadeImage.color = new Color(0, 0, 0, 0);
             Make.Set(fade, "fadeImage", fadeImage);
-            Make.Add<DBAccessManager>(root).ServerUrl = serverUrl;
+            Make.Set(Make.Add<DBAccessManager>(root), "serverUrl", serverUrl);
             Make.Add<AudioManager>(root);
             Make.Add<Database>(root);
             var equip = Make.Add<EquipManager>(root);

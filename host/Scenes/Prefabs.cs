@@ -16,7 +16,6 @@ namespace Host
             {
                 var root = Make.Go("MessageBox");
                 var box = root.AddComponent<MessageBoxManager>();
-                Make.Image(root, "Back");
                 Make.Set(box, "messageText", Make.Tmp(root, "Message"));
                 Make.Set(box, "okButton", Make.Button(root, "OKButton", "OK"));
                 Make.Set(box, "yesButton", Make.Button(root, "YesButton", "はい"));
@@ -29,8 +28,6 @@ namespace Host
             NameInput = Make.Prefab(() =>
             {
                 var root = Make.Go("NameInput");
-                Make.Image(root, "Back");
-                Make.Text(root, "Title", "名前を入力してください");
                 Make.Add<InputField>(root, "InputField");
                 Make.Button(root, "OKButton", "OK");
                 return root;

@@ -13,7 +13,6 @@ namespace Host
         {
             var init = Make.Go("SelectArea").AddComponent<Initialize_04_SelectArea>();
             var safeArea = Make.Go("SafeArea", Make.Go("Canvas"));
-            Make.Text(safeArea, "Title", "ちいきをえらんでね");
             var load = safeArea.AddComponent<LoadSelect>();
             var buttons = Make.Go("Areas", safeArea);
             for (int i = 0; i < areas.Length; i++)
@@ -60,7 +59,6 @@ namespace Host
         {
             Make.Go("EquipSelect").AddComponent<Initialize_15_EquipSelect>();
             var safeArea = Make.Go("SafeArea", Make.Go("Canvas"));
-            Make.Text(safeArea, "Title", "さいしょの衣装をえらんでね");
             var select = safeArea.AddComponent<global::EquipSelect>();
             for (int n = 1; n <= 3; n++)
                 Make.Button<int>(safeArea, "Equip" + n, "衣装" + n, select.OnClickNumButton, n);

@@ -46,7 +46,6 @@ namespace Host
 
             var mail = Make.Go("MailPopUp", safeArea);
             setting.MailPopUp = mail;
-            Make.Text(mail, "Message", "お問い合わせ内容を選んでください");
             Make.Button(mail, "FailureButton", "不具合", setting.SupportFaliureButtonOnClick);
             Make.Button(mail, "RequestButton", "要望", setting.SupportRequestButtonOnClick);
             Make.Button(mail, "EtcButton", "その他", setting.SupportEtcButtonOnClick);

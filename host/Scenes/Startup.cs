@@ -8,7 +8,6 @@ namespace Host
         public static void Splash()
         {
             Make.Go("Splash").AddComponent<Initialize_01_Splash>();
-            Make.Text(Make.Go("Canvas"), "Logo", "ご当地キャラ手押し相撲");
         }
 
         public static void DataCheck()
@@ -24,7 +23,6 @@ namespace Host
             var safeArea = Make.Go("SafeArea", Make.Go("Canvas_Title"));
             var touch = Make.Add<TouchScreen>();
             Make.Button(safeArea, "TouchButton", "タッチしてね", touch.Screen_OnTouch);
-            Make.Text(safeArea, "Logo", "ご当地キャラ手押し相撲");
             // 虹と山が順に起き上がる (DotweenAnimation)
             var rise = safeArea.AddComponent<DotweenAnimation>();
             Make.Set(rise, "Rainbow", Make.Image(safeArea, "Rainbow").rectTransform);

@@ -84,7 +84,6 @@ namespace AutoyaFramework
                 if (!Directory.Exists(root)) { onFailed(404, "no folder " + root, new AutoyaStatus()); return; }
                 lists = Directory.GetDirectories(root).OrderBy(d => d, StringComparer.Ordinal).Select(top => new AssetBundleList
                 {
-                    name = Path.GetFileName(top).ToLowerInvariant(),
                     assetBundles = new[] { top }.Concat(Directory.GetDirectories(top, "*", SearchOption.AllDirectories))
                         .OrderBy(d => d, StringComparer.Ordinal)
                         .Select(d => new { d, files = Directory.GetFiles(d).Select(f => new FileInfo(f)).ToArray() })
@@ -180,26 +179,20 @@ namespace AutoyaFramework.AssetBundles
 
     public class AssetBundleList
     {
-        public string name;
         public AssetBundleInfo[] assetBundles;
     }
 
     public class AssetBundleInfo
     {
         public string bundleName;
-        public long size;
-        public string version;
+        internal long size;
+        internal string version;
     }
 
     public class PreloadList
     {
-        public string name;
-        public string[] bundleNames;
+        internal readonly string[] bundleNames;
 
-        public PreloadList(string preloadListName, string[] assetNames)
-        {
-            name = preloadListName;
-            bundleNames = assetNames;
-        }
+        public PreloadList(string preloadListName, string[] assetNames) { bundleNames = assetNames; }
     }
 }

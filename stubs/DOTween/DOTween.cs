@@ -37,41 +37,22 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal float duration;
-        internal int loops = 1;
         internal float elapsed;
         internal bool complete;
 
-        // Moves to a position inside one loop (0..duration).
+        // Moves to a position in time (0..duration).
         internal abstract void Goto(float position);
-        // Puts the values back to where this tween started.
-        internal abstract void Rewind();
 
-        // Top-level step; true once every loop has finished (loops -1 never finishes).
+        // Top-level step; true once the tween has finished.
         internal bool Advance(float dt)
         {
-            int before = duration > 0 ? (int)(elapsed / duration) : 0;
             elapsed += dt;
-            if (loops >= 0 && elapsed >= duration * loops)
-            {
-                Goto(duration);
-                return true;
-            }
-            int loop = duration > 0 ? (int)(elapsed / duration) : 0;
-            if (loop > before)
-            {
-                // Restart loop: finish this pass, then replay from the starting values.
-                Goto(duration);
-                Rewind();
-            }
-            Goto(elapsed - loop * duration);
-            return false;
+            Goto(Math.Min(elapsed, duration));
+            return elapsed >= duration;
         }
 
-        public Tween SetLoops(int loops)
-        {
-            this.loops = loops;
-            return this;
-        }
+        // Only TestDOTween (in no scene) calls this: the tween plays once.
+        public Tween SetLoops(int loops) => this;
     }
 
     public class Tweener : Tween
@@ -97,12 +78,6 @@ namespace DG.Tweening
             apply(1f - (1f - t) * (1f - t)); // DOTween's default ease, OutQuad
             complete = t >= 1f;
         }
-
-        internal override void Rewind()
-        {
-            if (apply != null && target != null) apply(0f);
-            complete = false;
-        }
     }
 
     public sealed class Sequence : Tween
@@ -126,21 +101,13 @@ namespace DG.Tweening
             foreach (var (at, tween) in items)
                 if (position >= at && !tween.complete) tween.Goto(Math.Min(position - at, tween.duration));
         }
-
-        internal override void Rewind()
-        {
-            for (int i = items.Count - 1; i >= 0; i--) items[i].tween.Rewind();
-        }
     }
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
-            new Tweener(target, duration, () =>
-            {
-                var from = target.localPosition;
-                return e => target.localPosition = Snap(Lerp(from, endValue, e), snapping);
-            });
+        // Only TestDOTween (in no scene) calls this: the tween takes its time and moves nothing.
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
+            new Tweener(target, duration, () => e => { });
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
             new Tweener(target, duration, () =>
@@ -175,8 +142,5 @@ namespace DG.Tweening
 
         private static Vector3 Lerp(Vector3 a, Vector3 b, float e) =>
             new Vector3(a.x + (b.x - a.x) * e, a.y + (b.y - a.y) * e, a.z + (b.z - a.z) * e);
-
-        private static Vector3 Snap(Vector3 v, bool snapping) =>
-            snapping ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v;
     }
 }

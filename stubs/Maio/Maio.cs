@@ -19,18 +19,18 @@ namespace Maio
             StubPlayer.OnReset += () =>
             {
                 StubSkip = initialized = false;
-                OnInitialized = null; OnChangedCanShow = null; OnStartAd = null; OnClickedAd = null;
-                OnClosedAd = null; OnFailed = null; OnFinishedAd = null;
+                OnInitialized = null; OnStartAd = null; OnClosedAd = null; OnFinishedAd = null;
             };
         }
 
         public static event Action OnInitialized;
-        public static event Action<string, bool> OnChangedCanShow;
         public static event Action<string> OnStartAd;
-        public static event Action<string> OnClickedAd;
         public static event Action<string> OnClosedAd;
-        public static event Action<string, FailReason> OnFailed;
         public static event Action<string, int, bool, string> OnFinishedAd;
+        // 広告はいつでもあり、押されず、失敗しない: この三つは起きない
+        public static event Action<string, bool> OnChangedCanShow { add { } remove { } }
+        public static event Action<string> OnClickedAd { add { } remove { } }
+        public static event Action<string, FailReason> OnFailed { add { } remove { } }
 
         public static void Start(string mediaId)
         {

@@ -16,7 +16,7 @@ namespace TMPro
                 File.Exists(path + ".asset") ? new TMP_FontAsset { name = Path.GetFileName(path) } : null;
     }
 
-    public class TMP_Text : MaskableGraphic
+    public class TMP_Text : Graphic
     {
         public string text = "";
         public TMP_FontAsset font;

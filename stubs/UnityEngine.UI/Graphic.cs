@@ -16,10 +16,10 @@ namespace UnityEngine.UI
         {
             var r = rectTransform.rect;
             var vh = new VertexHelper();
-            vh.AddVert(new Vector3(r.xMin, r.yMin, 0f), color);
-            vh.AddVert(new Vector3(r.xMin, r.yMax, 0f), color);
-            vh.AddVert(new Vector3(r.xMax, r.yMax, 0f), color);
-            vh.AddVert(new Vector3(r.xMax, r.yMin, 0f), color);
+            vh.AddVert(new Vector3(r.x, r.y, 0f), color);
+            vh.AddVert(new Vector3(r.x, r.y + r.height, 0f), color);
+            vh.AddVert(new Vector3(r.x + r.width, r.y + r.height, 0f), color);
+            vh.AddVert(new Vector3(r.x + r.width, r.y, 0f), color);
             vh.AddTriangle(0, 1, 2);
             vh.AddTriangle(2, 3, 0);
             foreach (var effect in GetComponents<BaseMeshEffect>()) effect.ModifyMesh(vh);
@@ -29,9 +29,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public enum Type { Simple, Sliced }
 
@@ -40,7 +38,7 @@ namespace UnityEngine.UI
         public bool preserveAspect;
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
     }

@@ -9,7 +9,7 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
 
-        public virtual bool IsInteractable() => interactable;
+        public bool IsInteractable() => interactable;
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -18,7 +18,7 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-        public virtual void OnPointerClick(PointerEventData eventData)
+        public void OnPointerClick(PointerEventData eventData)
         {
             if (!IsActive() || !IsInteractable()) return;
             onClick.Invoke();
@@ -28,19 +28,18 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public string text = "";
-        public bool isFocused { get; private set; }
-
-        public void ActivateInputField() { isFocused = true; }
+        // 入力は host の type が text に入れる: フォーカスはない
+        public void ActivateInputField() { }
     }
 
     public class ScrollRect : UIBehaviour
     {
         public float verticalNormalizedPosition;
-        public float decelerationRate = 0.135f;
+        public float decelerationRate;
     }
 
     public class Canvas : Behaviour
     {
-        public string sortingLayerName = "Default";
+        public string sortingLayerName;
     }
 }

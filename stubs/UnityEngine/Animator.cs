@@ -8,25 +8,25 @@ namespace UnityEngine
     // スタブ専用: 状態（長さとループ）、既定の状態、トリガーやブールでの遷移
     public class RuntimeAnimatorController : Object
     {
-        public sealed class State
+        internal sealed class State
         {
-            public string name;
-            public float length = 1f;
-            public bool loop;
+            internal string name;
+            internal float length;
+            internal bool loop;
             // ループしない状態が終わったときに移る先（null なら既定の状態）
-            public string next;
+            internal string next;
         }
-        public sealed class Transition
+        internal sealed class Transition
         {
-            public string from;     // null ならどの状態からでも
-            public string to;
-            public string trigger;  // トリガーで遷移
-            public string boolName; // ブールの値で遷移
-            public bool boolValue = true;
+            internal string from;     // null ならどの状態からでも
+            internal string to;
+            internal string trigger;  // トリガーで遷移
+            internal string boolName; // ブールの値で遷移
+            internal bool boolValue;
         }
-        public readonly List<State> states = new List<State>();
-        public readonly List<Transition> transitions = new List<Transition>();
-        public string defaultState;
+        internal readonly List<State> states = new List<State>();
+        internal readonly List<Transition> transitions = new List<Transition>();
+        internal string defaultState;
 
         public RuntimeAnimatorController(string name) { objName = name; }
         public RuntimeAnimatorController AddState(string name, float length = 1f, bool loop = false, string next = null)
@@ -52,8 +52,6 @@ namespace UnityEngine
     {
         internal string stateName;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public bool loop { get; internal set; }
         public bool IsName(string name) => stateName == name || (stateName != null && name.EndsWith("." + stateName));
     }
 
@@ -83,13 +81,11 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => triggers.Add(name);
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
+        bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => state == null ? default : new AnimatorStateInfo
         {
             stateName = state.name,
-            length = state.length,
-            loop = state.loop,
             normalizedTime = state.length > 0 ? stateTime / state.length : 1f,
         };
 

@@ -10,8 +10,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
-        // スタブ専用: 型ごとの読み込み方（引数は拡張子なしのファイルパス、なければ null を返す）
-        public static Dictionary<Type, Func<string, Object>> Loaders { get; } = new Dictionary<Type, Func<string, Object>>();
+        // ほかのスタブが足す型ごとの読み込み方（引数は拡張子なしのファイルパス、なければ null を返す）
+        internal static Dictionary<Type, Func<string, Object>> Loaders { get; } = new Dictionary<Type, Func<string, Object>>();
 
         // スタブ専用: コードで作ったプレハブを Resources のパスに置く
         public static void RegisterPrefab(string path, GameObject prefab) => prefabs[path] = prefab;
@@ -62,12 +62,7 @@ namespace UnityEngine
             return type.IsAssignableFrom(typeof(Texture2D)) ? tex : null;
         }
 
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
 
         internal static void Reset() { prefabs.Clear(); cache.Clear(); }
     }
@@ -75,7 +70,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] data) { this.data = data; }
         public string text => Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
         public override string ToString() => text;
@@ -86,12 +80,12 @@ namespace UnityEngine
         public UnityException(string message) : base(message) { }
     }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24, RGBA32, ARGB32 }
 
     public class Texture : Object
     {
-        public virtual int width { get; internal set; }
-        public virtual int height { get; internal set; }
+        public int width { get; internal set; }
+        public int height { get; internal set; }
     }
 
     public class Texture2D : Texture
@@ -176,7 +170,7 @@ namespace UnityEngine
             return result;
         }
 
-        Color[] Readable => pixels ??= (file != null ? DecodePng(file, width, height) : null) ?? throw new UnityException("Texture '" + name + "' is not readable, the texture memory can not be accessed from scripts.");
+        Color[] Readable => pixels ??= (file != null ? DecodePng(file, width, height) : null) ?? throw new UnityException("no pixels to read in texture " + name);
         public Color GetPixel(int x, int y)
         {
             var p = Readable;
@@ -187,25 +181,18 @@ namespace UnityEngine
         {
             if (x >= 0 && y >= 0 && x < width && y < height) Readable[y * width + x] = color;
         }
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            var rt = RenderTexture.active;
-            for (int y = 0; y < (int)source.height; y++)
-                for (int x = 0; x < (int)source.width; x++)
-                    SetPixel(destX + x, destY + y, rt == null ? Color.clear : rt.pixels[Math.Clamp((int)source.y + y, 0, rt.height - 1) * rt.width + Math.Clamp((int)source.x + x, 0, rt.width - 1)]);
-        }
+        // 何も描かれないので、読み取るものもない
+        public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
     }
 
     public class RenderTexture : Texture
     {
-        internal readonly Color[] pixels;
         public static RenderTexture active { get; set; }
         public RenderTexture(int width, int height, int depth)
         {
             this.width = width;
             this.height = height;
-            pixels = new Color[width * height];
         }
     }
 
@@ -214,7 +201,7 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Rect textureRect => rect;
-        public Vector4 border { get; private set; }
+        public Vector4 border { get; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
             new Sprite { texture = texture, rect = rect, objName = texture.name };
     }
@@ -222,14 +209,7 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        public Texture mainTexture { get; set; }
-        public Material() { }
-        public Material(Material source)
-        {
-            floats = new Dictionary<string, float>(source.floats);
-            mainTexture = source.mainTexture;
-            objName = source.objName;
-        }
+        public Texture mainTexture { get; }
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
     }

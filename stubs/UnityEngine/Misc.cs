@@ -9,13 +9,11 @@ namespace UnityEngine
     {
         // ログを受け取る（ホストが表示し、テストが読む）
         public static event Action<string> Logged;
-        static void Write(string level, object message) => Logged?.Invoke(level + (message ?? "Null"));
+        static void Write(string level, object message) => Logged?.Invoke(level + message);
         public static void Log(object message) => Write("", message);
-        public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogException(Exception exception) => Write("Exception: ", exception);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
     }
 
@@ -24,16 +22,16 @@ namespace UnityEngine
         // スタブ専用: 設定できる版と、開いた URL の記録
         public static string version { get; set; } = "1.0.0";
         public static List<string> OpenedUrls { get; } = new List<string>();
-        public static int targetFrameRate { get; set; } = -1;
+        public static int targetFrameRate { get; set; }
         public static void OpenURL(string url)
         {
             OpenedUrls.Add(url);
             Debug.Log("OpenURL: " + url);
         }
-        internal static void Reset() { version = "1.0.0"; OpenedUrls.Clear(); targetFrameRate = -1; }
+        internal static void Reset() { version = "1.0.0"; OpenedUrls.Clear(); }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
+    public enum KeyCode { Space, Mouse0 }
 
     public static class Input
     {
@@ -45,7 +43,8 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => down.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key) && !previous.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !down.Contains(key) && previous.Contains(key);
-        public static bool GetKeyDown(string name) => GetKeyDown(Enum.TryParse<KeyCode>(name, true, out var k) ? k : KeyCode.None);
+        // Test.cs だけが呼ぶ（どのシーンにもない）
+        public static bool GetKeyDown(string name) => false;
 
         internal static void EndFrame() { previous.Clear(); previous.UnionWith(down); }
         internal static void Reset() { down.Clear(); previous.Clear(); mousePosition = Vector3.zero; }
@@ -74,28 +73,22 @@ namespace UnityEngine
     {
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture { get; set; }
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+        // 描画はしない
+        public void Render() { }
+
         public static Camera main => StubPlayer.AllActive().Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled && c.tag == "MainCamera");
 
-        // 描画はしない: 対象のテクスチャを背景色で塗るだけ
-        public void Render()
-        {
-            if (targetTexture != null) Array.Fill(targetTexture.pixels, backgroundColor);
-        }
-        public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, -10f), new Vector3(0, 0, 1));
+        // ScreenPointToRay、Physics、Ray、RaycastHit、Renderer は TestButton だけが使う（どのシーンにもない）
+        public Ray ScreenPointToRay(Vector3 position) => default;
     }
 
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-    }
+    public struct Ray { }
 
     public struct RaycastHit
     {
-        public Collider collider { get; internal set; }
-        public Transform transform => collider?.transform;
-        public Vector2 textureCoord { get; internal set; }
+        public Collider collider { get; }
+        public Transform transform { get; }
+        public Vector2 textureCoord { get; }
     }
 
     public static class Physics
@@ -106,14 +99,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        Material instance;
-        public bool enabled { get; set; } = true;
-        public Material sharedMaterial { get; set; }
-        public Material material
-        {
-            get => instance ??= sharedMaterial == null ? null : new Material(sharedMaterial);
-            set => sharedMaterial = instance = value;
-        }
+        public Material material { get; }
     }
 
     public class Collider : Component { }
@@ -128,12 +114,9 @@ namespace UnityEngine
         public Vector2 centerOfMass { get; set; }
     }
 
-    // 旧式アニメーション: 再生中かどうかだけ（長さはホストが決める）
+    // 旧式アニメーション: 再生は見えないので何もしない
     public sealed class Animation : Behaviour
     {
-        public float length = 1f;
-        [NonSerialized] float playedAt = float.NegativeInfinity;
-        public bool isPlaying => Time.time - playedAt < length;
-        public bool Play() { playedAt = Time.time; return true; }
+        public void Play() { }
     }
 }

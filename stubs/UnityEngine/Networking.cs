@@ -28,7 +28,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { Success, ConnectionError, ProtocolError }
 
         static readonly HttpClient client = new HttpClient();
         readonly string url, method;
@@ -55,16 +55,14 @@ namespace UnityEngine.Networking
                 using var res = client.Send(msg);
                 downloadHandler.data = res.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
                 result = res.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
-                if (!res.IsSuccessStatusCode) error = "HTTP/1.1 " + (int)res.StatusCode + " " + res.ReasonPhrase;
+                if (!res.IsSuccessStatusCode) error = "HTTP " + (int)res.StatusCode;
             }
             catch (Exception e) when (e is HttpRequestException || e is OperationCanceledException || e is UriFormatException || e is InvalidOperationException)
             {
                 result = Result.ConnectionError;
-                error = e is OperationCanceledException ? "Request timeout" : "Cannot connect to destination host";
+                error = e.Message;
             }
-            var op = new UnityWebRequestAsyncOperation();
-            op.Complete();
-            return op;
+            return new UnityWebRequestAsyncOperation();
         }
 
         public void Dispose() { }

@@ -27,15 +27,15 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
         public override bool Equals(object o) => o is Object x ? this == x : o == null && destroyed;
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static T Instantiate<T>(T original) where T : Object => Cloner.Instantiate(original, null, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Instantiate(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Cloner.Instantiate(original, null, position, rotation);
 
-        public static void Destroy(Object obj, float t = 0f)
+        // フレームの終わりに消す
+        public static void Destroy(Object obj)
         {
-            if (obj) StubPlayer.destroyQueue.Add((obj, Time.time + t));
+            if (obj) StubPlayer.destroyQueue.Add(obj);
         }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -52,11 +52,10 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public string tag => gameObject.tag;
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
     }
 
     public class Behaviour : Component
@@ -83,7 +82,7 @@ namespace UnityEngine
         {
             if (!gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                Debug.LogError("StartCoroutine on inactive " + name);
                 return null;
             }
             var co = new Coroutine(this, routine);
@@ -93,7 +92,6 @@ namespace UnityEngine
         }
         public Coroutine StartCoroutine(string methodName) =>
             StartCoroutine((IEnumerator)StubPlayer.FindMethod(GetType(), methodName).Invoke(this, null));
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
         public void StopAllCoroutines()
         {
             foreach (var c in StubPlayer.coroutines.Where(c => c.owner == this).ToList()) c.Stop();
@@ -106,7 +104,7 @@ namespace UnityEngine
         internal bool activeSelfField = true, isAsset;
         internal SceneData sceneData;
 
-        public string tag { get; set; } = "Untagged";
+        public string tag { get; set; }
         public Transform transform => (Transform)comps[0];
         public GameObject gameObject => this;
         public bool activeSelf => activeSelfField;
@@ -120,9 +118,7 @@ namespace UnityEngine
                 return !isAsset && sceneData != null && sceneData.activated;
             }
         }
-        public Scene scene => new Scene(transform.root.gameObject.sceneData);
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) : this(name, typeof(Transform))
         {
             foreach (var t in components) AddComponent(t);
@@ -153,7 +149,7 @@ namespace UnityEngine
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             if (type == typeof(Transform)) return transform;
             if (type == typeof(RectTransform))
@@ -165,8 +161,7 @@ namespace UnityEngine
                 return rt;
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.type) == null) AddComponent(req.type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             comps.Add(c);
@@ -180,11 +175,11 @@ namespace UnityEngine
             foreach (var c in comps) if (c is T t) return t;
             return default;
         }
-        public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
+        internal Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            var a = GetComponentsInChildren<T>(includeInactive);
+            var a = GetComponentsInChildren<T>();
             return a.Length > 0 ? a[0] : default;
         }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -221,14 +216,14 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
-        public RequireComponent(Type requiredComponent, Type requiredComponent2 = null) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+        internal readonly Type type;
+        public RequireComponent(Type type) { this.type = type; }
     }
-    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
+    public enum RuntimeInitializeLoadType { BeforeSceneLoad }
+    // 最初のシーンを読み込む前に呼ばれる（ゲームは BeforeSceneLoad でしか使わない）
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
     {
-        public RuntimeInitializeLoadType loadType { get; }
-        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType = RuntimeInitializeLoadType.AfterSceneLoad) { this.loadType = loadType; }
+        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { }
     }
 }

@@ -21,17 +21,13 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { this.data = data; }
         public string name => data?.name;
         public bool IsValid() => data != null && SceneManager.scenes.Contains(data);
-        public static bool operator ==(Scene a, Scene b) => a.data == b.data;
-        public static bool operator !=(Scene a, Scene b) => a.data != b.data;
-        public override bool Equals(object o) => o is Scene s && s == this;
-        public override int GetHashCode() => data?.GetHashCode() ?? 0;
     }
 
     public static class SceneManager
     {
         static readonly List<(string name, Action build)> registered = new List<(string, Action)>();
         internal static readonly List<SceneData> scenes = new List<SceneData>();
-        static readonly List<(SceneData s, LoadSceneMode mode, AsyncOperation op)> queue = new List<(SceneData, LoadSceneMode, AsyncOperation)>();
+        static readonly List<(SceneData s, LoadSceneMode mode)> queue = new List<(SceneData, LoadSceneMode)>();
         static SceneData active, ddol;
         internal static SceneData Building { get; private set; }
 
@@ -69,23 +65,17 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Queue(sceneName, mode);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            var s = Queue(sceneName, mode);
-            return s == null ? null : queue[queue.Count - 1].op;
-        }
-
         internal static SceneData Queue(string name, LoadSceneMode mode)
         {
             int index = registered.FindIndex(r => r.name == name);
             if (index < 0)
             {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered");
+                Debug.LogError("no scene registered as " + name);
                 return null;
             }
             var s = new SceneData { name = name };
             scenes.Add(s);
-            queue.Add((s, mode, new AsyncOperation()));
+            queue.Add((s, mode));
             return s;
         }
 
@@ -96,7 +86,6 @@ namespace UnityEngine.SceneManagement
                 var q = queue[0];
                 queue.RemoveAt(0);
                 Load(q.s, q.mode);
-                q.op.Complete();
             }
         }
 
@@ -106,7 +95,6 @@ namespace UnityEngine.SceneManagement
             var q = queue[i];
             queue.RemoveAt(i);
             Load(s, q.mode);
-            q.op.Complete();
         }
 
         static void Load(SceneData s, LoadSceneMode mode)

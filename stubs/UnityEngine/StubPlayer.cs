@@ -25,7 +25,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
+        internal static readonly List<Object> destroyQueue = new List<Object>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         static string FindAssetsRoot()
@@ -47,13 +47,11 @@ namespace UnityEngine
         // [RuntimeInitializeOnLoadMethod] を実行し、最初のシーンを読み込む
         public static void Start(string firstScene, params Assembly[] assemblies)
         {
-            var inits = assemblies.SelectMany(a => a.GetTypes())
+            foreach (var m in assemblies.SelectMany(a => a.GetTypes())
                 .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                .Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>()))
-                .Where(p => p.a != null).ToList();
-            foreach (var p in inits.Where(p => p.a.loadType == RuntimeInitializeLoadType.BeforeSceneLoad)) p.m.Invoke(null, null);
+                .Where(m => m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute))).ToList())
+                m.Invoke(null, null);
             SceneManager.LoadNow(SceneManager.Queue(firstScene, LoadSceneMode.Single));
-            foreach (var p in inits.Where(p => p.a.loadType == RuntimeInitializeLoadType.AfterSceneLoad)) p.m.Invoke(null, null);
             SceneManager.ProcessQueue();
         }
 
@@ -76,8 +74,9 @@ namespace UnityEngine
 
         static void ProcessDestroys()
         {
-            foreach (var d in destroyQueue.ToArray())
-                if (d.time <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.obj); }
+            var due = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            foreach (var o in due) DestroyNow(o);
         }
 
         public static void Run(float seconds)
@@ -240,8 +239,8 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float time { get; private set; }
-        public static int frameCount { get; private set; }
+        internal static float time { get; private set; }
+        internal static int frameCount { get; private set; }
         internal static void Advance()
         {
             frameCount++;
@@ -260,26 +259,18 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
+    // 入れ子のコルーチンとして、条件が満たされるまで毎フレーム待つ
+    public sealed class WaitUntil : IEnumerator
     {
         readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
+        public object Current => null;
+        public bool MoveNext() => !predicate();
+        public void Reset() { }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-        internal void Complete() => isDone = true;
-    }
+    // 作られたときには終わっている: 待つのは次のフレームまで
+    public class AsyncOperation : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -296,7 +287,6 @@ namespace UnityEngine
         internal bool Ready() => waitingFor switch
         {
             WaitForSeconds _ => Time.time >= waitUntil - 1e-5f,
-            AsyncOperation op => op.isDone && Time.frameCount > waitFrame,
             Coroutine _ => false,
             _ => Time.frameCount > waitFrame,
         };

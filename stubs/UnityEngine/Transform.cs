@@ -29,12 +29,11 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => localRotationField.eulerAngles; set => localRotationField = Quaternion.Euler(value); }
 
         public Transform parent { get => parentField; set => SetParent(value, true); }
-        public Transform root => parentField == null ? this : parentField.root;
+        internal Transform root => parentField == null ? this : parentField.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
 
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == parentField) return;
@@ -84,16 +83,15 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        internal Vector2 sizeDeltaField = new Vector2(100, 100), pivotField = new Vector2(0.5f, 0.5f);
-
-        public Vector2 sizeDelta { get => sizeDeltaField; set => sizeDeltaField = value; }
-        public Vector2 pivot { get => pivotField; set => pivotField = value; }
+        public Vector2 sizeDelta { get; set; }
+        // 矩形の中心（ゲームもホストも変えない）
+        public Vector2 pivot => new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition
         {
             get => localPositionField;
             set => localPositionField = new Vector3(value.x, value.y, localPositionField.z);
         }
-        public Rect rect => new Rect(-pivotField.x * sizeDeltaField.x, -pivotField.y * sizeDeltaField.y, sizeDeltaField.x, sizeDeltaField.y);
+        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }
 
     public static class RectTransformUtility

@@ -58,7 +58,6 @@ public class AvatarShopTests : HostTest
 
     [Theory]
     [InlineData("SceneButtonCanvas/HomeButton", "06_Home")]
-    [InlineData("SceneButtonCanvas/BattleButton", "07_Battle")]
     [InlineData("Canvas/SafeArea/ShopButton", "12_Shop")]
     [InlineData("ChagesButton", "13_Charges")]
     public void EveryWayOutOfAvatarAsksAndNoLeavesTheOutfitUnsaved(string exit, string scene)

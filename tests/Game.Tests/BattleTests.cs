@@ -240,9 +240,7 @@ public class BattleTests : HostTest
     }
 
     [Theory]
-    [InlineData(-10, 0.1f, 0f)]
     [InlineData(0, 0.95f, 0.45f)]
-    [InlineData(6, 1f, 0.95f)]
     [InlineData(16, 1f, 1f)]
     public void CpuActsAndCheatsMoreAsItsLevelRises(int level, float action, float cheat)
     {

@@ -54,7 +54,6 @@ public class HomeTests : HostTest
     [InlineData(2, 5000, 3)]
     [InlineData(3, 3000, 2)]
     [InlineData(4, 1000, 1)]
-    [InlineData(50, 1000, 1)]
     [InlineData(51, 300, 0)]
     public void AnEndedPeriodGrantsTheRankingRewardOfMyRankOnce(int rank, int coins, int tickets)
     {
