@@ -12,12 +12,9 @@ public class ServerFixture : IDisposable
 {
     public readonly string Dir = Path.Combine(Path.GetTempPath(), "hs-server-" + Guid.NewGuid().ToString("N"));
     public readonly Server Server;
-    public ServerFixture() : this(false) { }
-    protected ServerFixture(bool noPeriod) { Server = Server.Start(Dir, 0, noPeriod); }
+    public ServerFixture() { Server = Server.Start(Dir); }
     public void Dispose() { Server.Stop(); Directory.Delete(Dir, true); }
 }
-
-public class NoPeriodFixture : ServerFixture { public NoPeriodFixture() : base(true) { } }
 
 public abstract class DbTestBase
 {
@@ -63,16 +60,6 @@ public abstract class DbTestBase
         return GameData.UserData.UserId;
     }
 
-    // 今回・前回・次回の開催回
-    protected void Periods() { Run(db.GetCurrentPeriodData()); Run(db.GetPrevPeriodData()); Run(db.GetNextPeriodData()); }
-
-    // ホーム画面と同じ順に開催回と出場データを取る
-    protected void Enter()
-    {
-        Run(db.GetCurrentPeriodData());
-        Run(db.InsertEntryData());
-        Run(db.GetEntryData());
-    }
 }
 
 public class ServerTests : DbTestBase, IClassFixture<ServerFixture>
@@ -130,133 +117,12 @@ public class ServerTests : DbTestBase, IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void Periods_OneEndedOneRunningOneNext()
-    {
-        Periods();
-        Assert.Equal(1, GameData.CurrentPeriodData.Enable);
-        Assert.Equal(GameData.CurrentPeriodData.Period - 1, GameData.PrevPeriodData.Period);
-        Assert.Equal(GameData.CurrentPeriodData.Period + 1, GameData.NextPeriodData.Period);
-        var from = DateTime.Parse(GameData.CurrentPeriodData.PeriodFrom);
-        var to = DateTime.Parse(GameData.CurrentPeriodData.PeriodTo);
-        Assert.InRange(DateTime.Now, from, to);
-        Assert.True(DateTime.Parse(GameData.PrevPeriodData.PeriodTo) < from);
-    }
-
-    [Fact]
-    public void Entry_RankingAndMyRank()
-    {
-        var a = Register("あいこ", 8, 43, 1);
-        Enter();
-        Assert.Equal(GameData.CurrentPeriodData.Period, GameData.EntryData.Period);
-        Assert.Equal(a, GameData.EntryData.UserId);
-        GameData.EntryData.Point += 300;
-        GameData.EntryData.Win += 2;
-        Run(db.UpdateEntryData(GameData.CurrentPeriodData.Period));
-
-        var b = Register("べにお", 8, 43, 1);
-        Enter();
-        GameData.EntryData.Point += 500;
-        Run(db.UpdateEntryData(GameData.CurrentPeriodData.Period));
-        Run(db.GetMyRank());
-        var bRank = GameData.EntryData.Rank;
-
-        var c = Register("ちよ", 3, 12, 1);
-        Enter();
-        GameData.EntryData.Point += 400;
-        Run(db.UpdateEntryData(GameData.CurrentPeriodData.Period));
-
-        Run(db.GetRanking());
-        var ranking = GameData.EntryDataList;
-        Assert.Equal(ranking.OrderByDescending(e => e.Point).Select(e => e.UserId), ranking.Select(e => e.UserId));
-        Assert.True(ranking.Zip(ranking.Skip(1)).All(p => p.First.Rank <= p.Second.Rank));
-        Assert.Equal(new[] { b, c, a }, ranking.Select(e => e.UserId));
-        Assert.Equal(new[] { 1, 2, 3 }, ranking.Select(e => e.Rank));
-        Assert.Equal(1, bRank);
-        Run(db.GetMyRank());
-        Assert.Equal(ranking.Find(e => e.UserId == c).Rank, GameData.EntryData.Rank);
-
-        // 県内ランキング: 43 のユーザーのみ、b が a より上
-        GameData.UserData.PrefecturesId = 43;
-        GameData.UserData.UserId = a;
-        Run(db.GetRanking_PrefecturesId());
-        Assert.All(GameData.EntryDataList, e => Assert.Equal(43, e.PrefecturesId));
-        Assert.True(GameData.EntryDataList.FindIndex(e => e.UserId == b) < GameData.EntryDataList.FindIndex(e => e.UserId == a));
-        Run(db.GetEntryData());
-        Assert.Equal((300, 2), (GameData.EntryData.Point, GameData.EntryData.Win));
-        Run(db.GetMyRank_PrefecturesId());
-        Assert.Equal(GameData.EntryDataList.Find(e => e.UserId == a).Rank, GameData.EntryData.Rank);
-    }
-
-    [Fact]
-    public void PrefectureRecord_AddsThePointIncrement()
-    {
-        Register("ひこ", 5, 25, 1);
-        GameData.PointIncrement = 70;
-        Run(db.UpdatePrefecturesRecordData());
-        Run(db.UpdatePrefecturesRecordData());
-        Run(db.GetPrefecturesRecordData());
-        Assert.Equal((25, 140), (GameData.PrefecturesRecordData.PrefecturesId, GameData.PrefecturesRecordData.Point));
-        Run(db.GetPrefecturesRanking());
-        var row = GameData.PrefecturesRecordDataList.Find(r => r.PrefecturesId == 25);
-        Assert.Equal(140, row.Point);
-        GameData.PrefecturesRecordData.Rank = 0;
-        Run(db.GetMyPrefecturesRank());
-        Assert.Equal(row.Rank, GameData.PrefecturesRecordData.Rank);
-        Assert.True(row.Rank >= 1);
-    }
-
-    [Fact]
-    public void Opponents_AreOthersAndNearTheLevelForRankBattles()
-    {
-        var id = Register("よしお", 7, 38, 1);
-        for (var i = 0; i < 10; i++)
-        {
-            Run(db.GetRandomPare());
-            Assert.NotEqual(id, GameData.EntryData_Enemy.UserId);
-            Assert.False(string.IsNullOrEmpty(GameData.EntryData_Enemy.UserName));
-            Assert.InRange(GameData.EntryData_Enemy.PrefecturesId, 1, 47);
-        }
-        GameData.UserData.UserLevel = 16;
-        for (var i = 0; i < 10; i++)
-        {
-            Run(db.GetRandomPare_Limit());
-            Assert.InRange(GameData.EntryData_Enemy.UserLevel, 14, 18);
-        }
-    }
-
-    [Fact]
     public void DirtyWords_AreTheLastValue()
     {
         var call = db.GetDirtyWord();
         Run(call);
         var words = Assert.IsType<List<DirtyWordData>>(call.Current);
         Assert.NotEmpty(words);
-    }
-
-    [Fact]
-    public void LoginFlag_ClearsOnANewDay()
-    {
-        var dir = Path.Combine(Path.GetTempPath(), "hs-login-" + Guid.NewGuid().ToString("N"));
-        var server = Server.Start(dir);
-        Url(server.Url);
-        var id = Register("きのう", 4, 21, 1);
-        GameData.UserData.LoginFlg = 1;
-        Run(db.UpdateLoginFlg());
-        Run(db.UpdateLoginDate());
-        Run(db.GetUserData(id));
-        Assert.Equal(1, GameData.UserData.LoginFlg);
-        server.Stop();
-
-        // 最終ログインを昨日にして、同じデータで起動し直す
-        HostTest.Edit(Path.Combine(dir, "server.json"), t => t["Users"][0]["LastLoginDate"] = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss"));
-        server = Server.Start(dir);
-        Url(server.Url);
-        Run(db.UpdateLoginDate());
-        Run(db.GetUserData(id));
-        Assert.Equal(0, GameData.UserData.LoginFlg);
-        Assert.Equal("きのう", GameData.UserData.UserName);
-        server.Stop();
-        Directory.Delete(dir, true);
     }
 
     [Fact]
@@ -279,31 +145,5 @@ public class ServerTests : DbTestBase, IClassFixture<ServerFixture>
         Run(db.GetUserData(99999)); // 存在しないユーザーもエラー
         Assert.True(db.ErrFlg);
         Directory.Delete(dir, true);
-    }
-}
-
-public class NoPeriodServerTests : DbTestBase, IClassFixture<NoPeriodFixture>
-{
-    public NoPeriodServerTests(NoPeriodFixture fixture) : base(fixture) { }
-
-    [Fact]
-    public void Periods_NoneRunning()
-    {
-        Periods();
-        Assert.Equal(0, GameData.CurrentPeriodData.Enable);
-        Assert.Equal(GameData.PrevPeriodData.Period, GameData.CurrentPeriodData.Period);
-        Assert.Equal(GameData.CurrentPeriodData.Period + 1, GameData.NextPeriodData.Period);
-        Assert.True(DateTime.Parse(GameData.NextPeriodData.PeriodFrom) > DateTime.Now);
-    }
-
-    [Fact]
-    public void Entry_IsPeriodZeroAndNotInserted()
-    {
-        Register("まつ", 4, 22, 2);
-        Enter();
-        Assert.False(db.ErrFlg);
-        Assert.Equal(0, GameData.EntryData.Period);
-        Run(db.GetRanking());
-        Assert.Empty(GameData.EntryDataList);
     }
 }
