@@ -141,9 +141,14 @@ public class DBAccessManager : SingletonMonoBehaviour<DBAccessManager>
         yield return Post("InsertMyCharacterData", MyCharacterForm(), null);
     }
 
+    // 選び直したキャラクターもリストと一緒に保存する
     public IEnumerator UpdateMyCharacterData()
     {
-        yield return Post("UpdateMyCharacterData", MyCharacterForm(), null);
+        var form = MyCharacterForm();
+        form.AddField("RegionId", GameData.UserData.RegionId);
+        form.AddField("PrefecturesId", GameData.UserData.PrefecturesId);
+        form.AddField("CharacterId", GameData.UserData.CharacterId);
+        yield return Post("UpdateMyCharacterData", form, null);
     }
 
     //==================== アイテム ====================

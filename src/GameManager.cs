@@ -953,11 +953,11 @@ public class GameManager : MonoBehaviour
         tips_img.GetComponent<Image>().sprite = HUMMatchingCharacterImg.sprite;
         Write_Win_Message(HUMCharacterData.win_message[UnityEngine.Random.Range(0, NeedCharacterData.MESSAGE_MAX)], 0);
 
-        // レーティングが20超えてたらそれ以上は上がらないに設定
+        // レーティングが19超えてたらそれ以上は上がらないに設定
         int levelTmp = GameData.UserData.UserLevel + basicPoint_Lose;
-        if(levelTmp > 20)
+        if(levelTmp > 19)
         {
-            levelTmp = 20;
+            levelTmp = 19;
         }
 
         //ポイント増減量の通達

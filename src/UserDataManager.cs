@@ -66,9 +66,6 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
     // 不適切な用語検知
     private IEnumerator DirtyWordCheck(string TmpName, UnityAction action)
     {
-        // UserName is overwritten before validation and keeps this value if the name turns out
-        // blank or rejected.
-        GameData.UserData.UserName = "★★";
         var coroutine = SingletonMonoBehaviour<DBAccessManager>.Instance.GetDirtyWord();
         yield return StartCoroutine(coroutine);
         // Current holds the last value the inner coroutine yielded. The cast throws unless that is
@@ -118,12 +115,11 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
             }
         }
 
-        // The name is stored before the Yes/No box; action runs only on Yes.
-        GameData.UserData.UserName = TmpName;
+        // Yesを押したときだけ名前を変えて action を実行する
         var messageBoxObject = Instantiate(messageBoxPrefab).GetComponent<MessageBoxManager>();
         messageBoxObject.Initialize_YesNo(
-            GameData.UserData.UserName + "\n\nこの名前でいいですか?",
-            action,
+            TmpName + "\n\nこの名前でいいですか?",
+            () => { GameData.UserData.UserName = TmpName; action(); },
             null);
 
         // Cleared while the box is still open, so OK can be pressed again.

@@ -206,7 +206,7 @@ public sealed class Server
                 break;
             case "GetMyCharacterData": return Json(new { User().MyCharacterDataListStr });
             case "InsertMyCharacterData":
-            case "UpdateMyCharacterData": User().MyCharacterDataListStr = f["MyCharacterDataListStr"] ?? ""; answer = ""; break;
+            case "UpdateMyCharacterData": Fill(User(), f); answer = ""; break;
 
             case "GetCharacterData":
                 var chara = t.Characters.Find(c => c.UniqId == f["UniqId"]);

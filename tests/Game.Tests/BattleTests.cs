@@ -143,21 +143,21 @@ public class BattleTests : HostTest
     public void NoRankingBattlesPayMoneyAndTicketsButNoPoints()
     {
         Start(opponentLevel: 9, noPeriod: true);
-        GameData.UserData.UserLevel = 5;   // 六段: 段位ボーナス 60
+        GameData.UserData.UserLevel = 10;   // 十一段: 段位ボーナスは表の最後の 100
         Fight(Play.Dodge);
         Assert.Equal(2, Hum.wins);
         s.Run("wait 7");
         int time = Number("Panel_NoRanking/TimeBonus");
-        Shows("Panel_NoRanking/ResultText  \"勝ち\"", "Panel_NoRanking/KOs  \"累計戦績:1勝0敗\"", "Panel_NoRanking/RankBonus  \"60\"",
-            "Panel_NoRanking/Money  \"" + (110 + time) + "\"");
-        Assert.Equal((1, 0, 110 + time), User("WinCount", "Point", "Money"));
+        Shows("Panel_NoRanking/ResultText  \"勝ち\"", "Panel_NoRanking/KOs  \"累計戦績:1勝0敗\"", "Panel_NoRanking/RankBonus  \"100\"",
+            "Panel_NoRanking/Money  \"" + (150 + time) + "\"");
+        Assert.Equal((1, 0, 150 + time), User("WinCount", "Point", "Money"));
         Assert.Equal(1, Ticket(20));
 
         Do("click Result/HomeButton", "wait 2");
         Fight(Play.Idle);
         s.Run("wait 7");
         Shows("Panel_NoRanking/KOs  \"累計戦績:1勝1敗\"");
-        Assert.Equal((1, 0, 120 + time), User("LoseCount", "Point", "Money"));
+        Assert.Equal((1, 0, 160 + time), User("LoseCount", "Point", "Money"));
         Assert.DoesNotContain(Tables()["Entries"].AsArray(), e => (int)e["UserId"] == 1 && (int)e["Win"] + (int)e["Lose"] > 0);
     }
 

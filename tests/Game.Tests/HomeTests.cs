@@ -81,6 +81,10 @@ public class HomeTests : HostTest
         Assert.Contains("\"あなたのキャラクターは\\n使用出来なくなりました。\"", s.Run("screen"));
         Do(s, "click MessageBox(Clone)/OKButton", "wait 1");
         Assert.Equal("04_SelectArea", s.ActiveScene);
+        // 選び直したキャラクター (茨城県のねば～る君) がサーバーに残る
+        Do(s, "click Areas/Area2", "click CharacterNode(Clone)", "click DecisionButton", "click MessageBox(Clone)/YesButton", "wait 1");
+        Assert.Equal("06_Home", s.ActiveScene);
+        Assert.Equal((3, 8, 1), ((int)User()["RegionId"], (int)User()["PrefecturesId"], (int)User()["CharacterId"]));
     }
 
     // ルーレットを回してタッチし、止まるまで待つ。出た賞品が所持金か再戦チケットに加わって保存されたか

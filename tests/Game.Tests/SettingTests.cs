@@ -72,6 +72,9 @@ public class SettingTests : HostTest
             Do(s, "click NameInput(Clone)/OKButton");
             Assert.Contains("MessageBox(Clone)/Message  \"その名前は使えません。\"", Screen(s));
             Do(s, "click MessageBox(Clone)/OKButton");
+            // 断られた名前も「いいえ」の名前も残らない
+            Do(s, "type NameInput(Clone)/InputField さぶろう", "click NameInput(Clone)/OKButton", "click MessageBox(Clone)/NoButton");
+            Assert.Equal("たろう", GameData.UserData.UserName);
 
             Do(s, "type NameInput(Clone)/InputField じ ろう");
             Do(s, "click NameInput(Clone)/OKButton");
