@@ -177,8 +177,9 @@ public class DebugLog : MonoBehaviour
 
         foreach (var data in GameData.CharacterDataList)
         {
-            // Ids are added even if already owned, so a second run adds them again.
-            GameData.UserData.MyCharacterDataList.Add(data.UniqId);
+            // まだ所持していないidだけを加える
+            if (!GameData.UserData.MyCharacterDataList.Contains(data.UniqId))
+                GameData.UserData.MyCharacterDataList.Add(data.UniqId);
         }
 
         yield return StartCoroutine(SingletonMonoBehaviour<DBAccessManager>.Instance.UpdateMyCharacterData());

@@ -31,10 +31,10 @@ public class GameMoneyController : MonoBehaviour
     {
         try
         {
+            if (GameData.UserData == null) return;
             if (workMoney < 0) workMoney = 0;
             if (GameData.UserData.Money < 0) GameData.UserData.Money = 0;
 
-            if (GameData.UserData == null) return;
             if (GameData.UserData.Money == workMoney)
             {
                 updateFlg = false;
@@ -82,7 +82,7 @@ public class GameMoneyController : MonoBehaviour
             else
             {
                 // Counting down steps by 100, or by 1000 when the gap is more than 10000.
-                downSpeed = (GameData.UserData.Money - workMoney) < -10000 ? 1000 : downSpeed;
+                downSpeed = (GameData.UserData.Money - workMoney) < -10000 ? 1000 : 100;
                 workMoney -= downSpeed;
                 
                 if(workMoney < GameData.UserData.Money)

@@ -211,8 +211,8 @@ public class Initialize_06_Home : MonoBehaviour {
 			(name, orgText) => {
 				Debug.Log(name + "アセットの読み込み 成功");
 
-				// Blank lines are dropped and the rest is joined with no separator into one JSON
-				// string. An id containing "(" skips every line and leaves the string empty.
+				// Blank lines and lines containing "(" are dropped and the rest is joined with no
+				// separator into one JSON string.
 				var lines = orgText.text.Split('\n');
 				var result = "";
 
@@ -222,7 +222,7 @@ public class Initialize_06_Home : MonoBehaviour {
 						continue;
 					}
 
-					if(textFileName.Contains("(")) {
+					if(l.Contains("(")) {
 						continue;
 					}
 

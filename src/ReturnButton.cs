@@ -8,8 +8,8 @@ public class ReturnButton : SingletonMonoBehaviour<ReturnButton>
     /// Singleton return button whose click handler is replaced for each screen.
     /// </summary>
     private UnityEngine.UI.Button Bt_Return;
-    // Use this for initialization
-    void Start()
+    // Start より前に SetEvent が呼ばれても使えるよう、有効になったときに取得する
+    void OnEnable()
     {
         Bt_Return = GetComponent<UnityEngine.UI.Button>();
     }

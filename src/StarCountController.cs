@@ -22,13 +22,17 @@ public class StarCountController : MonoBehaviour
         {
             if (GameData.UserData.StarCount != workStar)
             {
-                // The flag is cleared only on a frame where the two counts match.
+                // 前のフレームで更新したときはフラグを戻し、次のフレームで表示する
                 if (updateFlg == false)
                 {
                     updateFlg = true;
                     workStar = GameData.UserData.StarCount;
                     StarCountText.text = string.Format("{0:#,0}",workStar);
                     anim.Play();
+                }
+                else
+                {
+                    updateFlg = false;
                 }
             }
             else

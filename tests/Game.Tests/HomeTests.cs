@@ -36,6 +36,13 @@ public class HomeTests : HostTest
         // チケットパネルは同じボタンで開閉
         Assert.Contains("TicketPanel/Text  \"北海道0\\n", Do(s, "click TicketButton") + s.Run("screen"));
         Assert.DoesNotContain("TicketPanel", Do(s, "click TicketButton") + s.Run("screen"));
+
+        // スターが続く二つのフレームで変わっても、表示はあとの値に追いつく
+        GameData.UserData.StarCount = 5;
+        StubPlayer.Frame();
+        GameData.UserData.StarCount = 7;
+        StubPlayer.Run(0.1f);
+        Assert.Equal("7", Text("Star/StarText"));
     }
 
     [Fact]

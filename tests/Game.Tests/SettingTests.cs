@@ -210,6 +210,17 @@ public class SettingTests : HostTest
     }
 
     [Fact]
+    public void TheReturnButtonTakesAnEventSetBeforeItsFirstFrame()
+    {
+        // マネージャーのシーンを読み込んだ直後、ReturnButton の Start より前に SetEvent する
+        using var s = new Session(dir);
+        bool returned = false;
+        SingletonMonoBehaviour<ReturnButton>.Instance.SetEvent(() => returned = true);
+        Do(s, "click ReturnButtonCanvas/ReturnButton");
+        Assert.True(returned);
+    }
+
+    [Fact]
     public void FightersTakeTheirCentreOfMassOnEachEnable()
     {
         using var s = ToSettings();
