@@ -37,7 +37,7 @@ public class AppVersionCheck : MonoBehaviour
 		userVersion =  AppVersionCheck_Android.GetVersionCode_Android();
 
 		str = userVersion.ToString();
-		str = str.Substring(0,2) + "." + str.Substring(2,2) + "." + str.Substring(4,2);
+		str = userVersion / 10000 + "." + userVersion / 100 % 100 + "." + userVersion % 100;
 
 
 		return str;

@@ -6,6 +6,7 @@ using UnityEngine;
 public class CPU : Player
 {
     private float totalTime;
+    private float normalTime;   // Normal() が行動を決めるまでの時間 (状態の抽選とは別に数える)
     private float actionTime = 0.7f;
     private float actionRate;
     private float cheatRate;
@@ -34,7 +35,6 @@ public class CPU : Player
     {
         Recovery();
 
-        // totalTime is shared with Normal(), which also advances it and resets it.
         totalTime += Time.deltaTime;
         if (totalTime >= actionTime)
         {
@@ -75,12 +75,12 @@ public class CPU : Player
 
     void Normal()
     {
-        totalTime += Time.deltaTime;
+        normalTime += Time.deltaTime;
 
         // 一定時間で行動を決める
-        if (totalTime >= actionTime)
+        if (normalTime >= actionTime)
         {
-            totalTime = 0.0f;
+            normalTime = 0.0f;
 
             float rate = UnityEngine.Random.Range(0f, 1f);
 

@@ -111,21 +111,28 @@ public class Initialize_02_DataCheck : MonoBehaviour {
 			yield return null;
 		}
 
-		// Both callbacks are empty, so readiness is seen only through the polling loop below. The
-		// list download uses a 10 second timeout.
+		// Readiness is seen through the polling loop below; a failed list download shows the
+		// network error and ends it. The list download uses a 10 second timeout.
 		Autoya.AssetBundle_DiscardAssetBundleList(
 			() => {},
 			(code, reason) => {}
 		);
 
+		bool listFailed = false;
 		Autoya.AssetBundle_DownloadAssetBundleListsIfNeed(
 			(status) => {},
-	        (code, reason, autoyaStatus) => {},
+	        (code, reason, autoyaStatus) => { listFailed = true; },
 	        10.0d
 		);
 
 		while (!Autoya.AssetBundle_IsAssetBundleFeatureReady()) 
 		{
+			// 一覧が取れなければ通信エラーを出して止める
+			if(listFailed) {
+				Instantiate((GameObject)Resources.Load("Prefabs/MessageBox"))
+					.GetComponent<MessageBoxManager>().Initialize_OK("通信エラーが発生しました。\n通信環境の良い所で\n再度お試しください。",null);
+				yield break;
+			}
 			yield return null;
 		}
 
@@ -170,9 +177,13 @@ public class Initialize_02_DataCheck : MonoBehaviour {
 			},
 			(code, reason, autoyaStatus) => {
 				Debug.LogError("preload failed. code:" + code + " reason:" + reason);
+				Instantiate((GameObject)Resources.Load("Prefabs/MessageBox"))
+					.GetComponent<MessageBoxManager>().Initialize_OK("通信エラーが発生しました。\n通信環境の良い所で\n再度お試しください。",null);
 			},
 			(downloadFailedAssetBundleName, code, reason, autoyaStatus) => {
 				Debug.LogError("failed to preload assetBundle:" + downloadFailedAssetBundleName + ". code:" + code + " reason:" + reason);
+				Instantiate((GameObject)Resources.Load("Prefabs/MessageBox"))
+					.GetComponent<MessageBoxManager>().Initialize_OK("通信エラーが発生しました。\n通信環境の良い所で\n再度お試しください。",null);
 			}
 		);
 

@@ -45,6 +45,7 @@ public class RoundAnimation : MonoBehaviour
      seq.Append(rectTransform.DOLocalMoveX(0, AnimTime));
      yield return new WaitForSeconds(waitTime) ;
 
-     seq.Append(rectTransform.DOLocalMoveX(secondEndPosX, AnimTime));
+     // 動き出したシーケンスには積めないので、出ていく動きは単独で再生する
+     rectTransform.DOLocalMoveX(secondEndPosX, AnimTime);
     }
 }

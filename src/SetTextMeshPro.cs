@@ -45,9 +45,8 @@ public class SetTextMeshPro : MonoBehaviour
 
     void Update()
     {
-        // GetKey is true on every frame the key is held, so the active scene reloads each of those
-        // frames.
-        if (Input.GetKey(KeyCode.Space))
+        // 押した瞬間の一度だけ、アクティブなシーンを読み直す
+        if (Input.GetKeyDown(KeyCode.Space))
         {
             SceneManager.LoadScene(SceneManager.GetActiveScene().name);
         }

@@ -31,6 +31,7 @@ public class Test : MonoBehaviour
         }
 
         // next, download AssetBundle. read all list of AssetBundles, then preload all AssetBundles.
+        bool listFailed = false;
         Autoya.AssetBundle_DownloadAssetBundleListsIfNeed
         (
             (status) =>
@@ -39,13 +40,16 @@ public class Test : MonoBehaviour
             },
             (code, reason, autoyaStatus) =>
             {
-                return;
+                Debug.LogError("list download failed. code:" + code + " reason:" + reason);
+                listFailed = true;
             },
             10
         );
 
         while (!Autoya.AssetBundle_IsAssetBundleFeatureReady())
         {
+            // 一覧が取れなければ待たずに終える
+            if (listFailed) yield break;
             yield return null;
         }
 

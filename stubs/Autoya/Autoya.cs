@@ -53,9 +53,12 @@ namespace AutoyaFramework
         private static AssetBundleList[] lists;
         private static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
+        // The bundle server cannot be reached: list downloads and bundle downloads fail.
+        public static bool StubOffline;
+
         static Autoya()
         {
-            StubPlayer.OnReset += () => { lists = null; loaded.Clear(); };
+            StubPlayer.OnReset += () => { lists = null; loaded.Clear(); StubOffline = false; };
         }
 
         private static string FullPath(string assetPath) => Path.Combine(StubPlayer.AssetsRoot, assetPath);
@@ -81,6 +84,7 @@ namespace AutoyaFramework
             NextFrame.Run(() =>
             {
                 var root = FullPath(Root);
+                if (StubOffline) { onFailed(0, "no network", new AutoyaStatus()); return; }
                 if (!Directory.Exists(root)) { onFailed(404, "no folder " + root, new AutoyaStatus()); return; }
                 lists = Directory.GetDirectories(root).OrderBy(d => d, StringComparer.Ordinal).Select(top => new AssetBundleList
                 {
@@ -107,6 +111,7 @@ namespace AutoyaFramework
 
         // Bundles whose version is not in the preload cache are handed to onBeforePreloading; after
         // proceed, up to maxParallelCount of them are fetched each frame and recorded in the cache.
+        // Offline, the next bundle fails through onBundlePreloadFailed and the preload stops.
         public static void AssetBundle_PreloadByList(
             PreloadList list,
             Action<string[], Action, Action> onBeforePreloading,
@@ -133,6 +138,11 @@ namespace AutoyaFramework
                 int done = 0;
                 NextFrame.EachFrame(() =>
                 {
+                    if (StubOffline && done < toLoad.Count)
+                    {
+                        onBundlePreloadFailed(toLoad[done].bundleName, AssetBundleLoadError.DownloadFailed, "no network", new AutoyaStatus());
+                        return true;
+                    }
                     foreach (var info in toLoad.Skip(done).Take(Math.Max(1, maxParallelCount)))
                     {
                         cache[info.bundleName] = info.version;
@@ -175,7 +185,7 @@ namespace AutoyaFramework
 
 namespace AutoyaFramework.AssetBundles
 {
-    public enum AssetBundleLoadError { NotContained }
+    public enum AssetBundleLoadError { NotContained, DownloadFailed }
 
     public class AssetBundleList
     {

@@ -124,4 +124,34 @@ public class StartupTests : HostTest
         Shows(screen, "NameText  \"じろう\"", "CharacterName  \"チーバくん\"");
         Assert.DoesNotContain("NameInput", screen);
     }
+
+    // バンドルの一覧が取れなければ、通信エラーの箱が出る (待ち続けない)
+    [Fact]
+    public void BundleListDownloadFailingShowsTheNetworkError()
+    {
+        using var s = new Host.Session(dir);
+        AutoyaFramework.Autoya.StubOffline = true;
+        StubPlayer.Run(1f);
+        Assert.Contains("MessageBox(Clone)/Message  \"通信エラーが発生しました。", Screen(s));
+    }
+
+    // 事前読み込みの途中で通信が切れても、通信エラーの箱が出る
+    [Fact]
+    public void BundlePreloadFailingShowsTheNetworkError()
+    {
+        using var s = new Host.Session(dir);
+        while (!s.Log.Any(l => l.StartsWith("progress:"))) StubPlayer.Frame();
+        AutoyaFramework.Autoya.StubOffline = true;
+        StubPlayer.Run(1f);
+        Assert.Contains("MessageBox(Clone)/Message  \"通信エラーが発生しました。", Screen(s));
+        Assert.DoesNotContain("最新データにしました。", Screen(s));
+    }
+
+    // 5桁のバージョンコード (1.2.3 → 10203) からも版の文字列を返す
+    [Fact]
+    public void VersionTextFromAFiveDigitVersionCode()
+    {
+        using var s = Launch("1.2.3");
+        Assert.Equal("1.2.3", AppVersionCheck.IntToString());
+    }
 }
