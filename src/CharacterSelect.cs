@@ -37,6 +37,7 @@ public class CharacterSelect : MonoBehaviour
 	public GameObject text;
 
 	private SelectCharacterData[] scdArray;
+	private int buildNum; //キャラクター生成の回数(後から押された都道府県の生成だけを残す)
 	public Transform Cursor;
 	public Transform SelectCursor;
 
@@ -155,11 +156,12 @@ public class CharacterSelect : MonoBehaviour
         SetCharacterIdAll();
 
         SelectCharacterData data = new  SelectCharacterData();
-        while (data.text == "")
+        while (data != null && data.text == "")
         {
 			data = (SelectCharacterData)scdHashTable[num];
             yield return null;
         }
+        if (data == null) yield break; //このIdのキャラクターがいない
 
         SetCharaDispData(data, num);
 	}
@@ -373,6 +375,7 @@ public class CharacterSelect : MonoBehaviour
 	/// <param name="prefectureId"></param>
 	IEnumerator InstantiateNode(int prefectureId)
 	{
+		var build = ++buildNum;
 
 		ReleaseParent();
 
@@ -393,6 +396,9 @@ public class CharacterSelect : MonoBehaviour
 		//サーバからCHARACTERテーブル取る
 		yield return SingletonMonoBehaviour<DBAccessManager>.Instance.GetCharacterData_PrefecturesId(prefectureId);
 		if (SingletonMonoBehaviour<DBAccessManager>.Instance.ErrFlg)
+			yield break;
+		//問い合わせ中に別の生成が始まっていたら、そちらに任せる
+		if (build != buildNum)
 			yield break;
 
         UnityEngine.Debug.Log("リストの数は" + GameData.CharacterDataList.Count);
@@ -447,13 +453,14 @@ public class CharacterSelect : MonoBehaviour
 
 
 		SelectCharacterData scd = new SelectCharacterData();
+		var node = nodeArray[cnt]; //読み込み中に都道府県が替わっても、このボタンにだけ設定する
 		//キャラクター画像を読み取る
 		string pictureStr = "Assets/AssetBundleMaterials/CharacterTexture/"+ str + ".png"; //テクスチャ画像管理場所
 		Autoya.AssetBundle_LoadAsset<Sprite>(pictureStr, (name, sprite) =>
 		{
 			//読み込み成功
 			Debug.Log(name + "アセットの読み込み 成功");
-			nodeArray[cnt].GetComponent<Image>().sprite = sprite;
+			if (node != null) node.GetComponent<Image>().sprite = sprite;
 			scd.sprite = sprite;
 		},
 		(name, err, reason, status) =>
@@ -497,6 +504,7 @@ public class CharacterSelect : MonoBehaviour
 		(name, err, reason, status) =>
 		{
 			Debug.LogFormat(name + "アセットの読み込み 失敗\n\n{0}\n\n{1}\n\n{2}", err, reason, status);
+			scd.text = null; //失敗でも表示待ちを終わらせる
 		});
 
         scdHashTable[key] = scd; //ハッシュテーブルへキャラクター情報一時保存(キーは大きい値をとるので注意)

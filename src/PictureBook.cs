@@ -142,10 +142,11 @@ public class PictureBook : MonoBehaviour
         yield return StartCoroutine(DBAccessManager.Instance.GetCharacterData_All(0));    
         if(DBAccessManager.Instance.ErrFlg){yield break;}
 
-        // Every character id is appended to the owned list, then the scene reloads so the book is
-        // rebuilt from saved data.
+        // Every character id not yet owned is appended to the owned list, then the scene reloads so
+        // the book is rebuilt from saved data.
         foreach(CharacterData cd in GameData.CharacterDataList)
         {
+            if(GameData.UserData.MyCharacterDataList.Contains(cd.UniqId)){continue;}
             GameData.UserData.MyCharacterDataList.Add(cd.UniqId);
         }
 
@@ -165,6 +166,8 @@ public class PictureBook : MonoBehaviour
         Debug.Log("初期化しました。リストの数は"+GameData.CharacterDataList.Count);
         yield return DBAccessManager.Instance.GetCharacterData_All();
         if(DBAccessManager.Instance.ErrFlg){yield break;}
+        //所持キャラクターのリストが届くまで待つ（読み込みのコールバックとボタンが使う）
+        yield return new WaitUntil(() => getCharaList != null);
         Debug.Log("リストの数は"+GameData.CharacterDataList.Count);
 
         nodeArray = new GameObject[GameData.CharacterDataList.Count];
@@ -325,6 +328,7 @@ public class PictureBook : MonoBehaviour
             var myCharacterId = GameData.UserData.GetCharacterUniqId();
             NeedCharacterData ncd = new NeedCharacterData();
             string myCharacterName = string.Empty;
+            bool loaded = false;
 
             Autoya.AssetBundle_LoadAsset<TextAsset>("Assets/AssetBundleMaterials/Descriptions/"+myCharacterId+"_descriptions.txt",
             (name, orgText) =>{
@@ -346,15 +350,17 @@ public class PictureBook : MonoBehaviour
                 
 
                 myCharacterName = ncd.name;
+                loaded = true;
             },
             (name, err, reason, status) =>
             {
                 Debug.LogFormat(name + "アセットの読み込み 失敗\n\n{0}\n\n{1}\n\n{2}", err, reason, status);
+                //失敗しても確認は出す（名前は空のまま）
+                loaded = true;
             });
 
-            // Waits for the load callback to set the name; if the load fails or the name is empty,
-            // this loop never ends.
-            while(myCharacterName == string.Empty){
+            // Waits for the load to succeed or fail; a failed load leaves the name empty.
+            while(!loaded){
                 yield return null;
             }
             var messageBox = Instantiate((GameObject)Resources.Load("Prefabs/MessageBox")).

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using AutoyaFramework;
 using AutoyaFramework.AssetBundles;
@@ -19,6 +20,8 @@ public class Ranking : MonoBehaviour
 	[SerializeField] GameObject nodePrefab_Prefectures = default;
 	[SerializeField] GameObject nodeParent = default;
 	GameObject[] nodeArray;
+	//作ったアイコンのテクスチャ（次の表示に替わったら破棄する）
+	List<Texture2D> icons = new List<Texture2D>();
 	[SerializeField] GameObject myRankObj = default;
 	[SerializeField] GameObject myPrefecturesRankObj = default;
 	[SerializeField] Camera captchaCamera = default;
@@ -132,6 +135,10 @@ public class Ranking : MonoBehaviour
 				InstantiateNode_Prefecture();
 				break;
 		}
+		//前の表示で作ったアイコンのテクスチャを破棄する
+		int oldIcons = icons.IndexOf(mySprite.texture);
+		for (int i = 0; i < oldIcons; i++) Destroy(icons[i]);
+		icons.RemoveRange(0, oldIcons);
 		if (type == RankingType.PrefecturesRanking)
 		{
 			myRankObj.SetActive(false);
@@ -254,7 +261,7 @@ public class Ranking : MonoBehaviour
 						// The character image is loaded asynchronously. A load that fails only
 						// logs, and the row keeps the prefab's image.
 						Autoya.AssetBundle_LoadAsset<Sprite>("Assets/AssetBundleMaterials/CharacterTexture/" + entryData.GetCharacterUniqId() + ".png",
-							(name, sprite) => { Debug.Log(name + "アセットの読み込み 成功"); child.GetChild(0).GetComponent<Image>().sprite = sprite; },
+							(name, sprite) => { Debug.Log(name + "アセットの読み込み 成功"); if (child != null) child.GetChild(0).GetComponent<Image>().sprite = sprite; },
 							(name, err, reason, status) => { Debug.LogErrorFormat(name + "アセットの読み込み 失敗\n\n{0}\n\n{1}\n\n{2}", err, reason, status); });
 						break;
 					case 10:
@@ -332,19 +339,22 @@ public class Ranking : MonoBehaviour
 
 	private Sprite CreateIconSprite()
 	{
-		// A fresh 256x256 texture and render texture are made on every call and are not released
-		// here. The camera's previous target is put back straight after rendering.
+		// A fresh 256x256 texture and render texture are made on every call; only the render texture
+		// is released here. The camera's previous target is put back straight after rendering.
 		Texture2D icon = new Texture2D(256, 256, TextureFormat.ARGB32, false);
+		icons.Add(icon);
 		RenderTexture rendTex = new RenderTexture(icon.width, icon.height, 24);
 		RenderTexture formarRT = captchaCamera.targetTexture;
 		captchaCamera.targetTexture = rendTex;
 		captchaCamera.Render();
 		captchaCamera.targetTexture = formarRT;
 		// ReadPixels reads from RenderTexture.active, so the render texture has to be made active
-		// first. It stays active afterwards.
+		// first.
 		RenderTexture.active = rendTex;
 		icon.ReadPixels(new Rect(0, 0, icon.width, icon.height), 0, 0);
 		icon.Apply();
+		RenderTexture.active = null;
+		Destroy(rendTex);
 		Sprite mySprite = Sprite.Create(icon, new Rect(0, 0, icon.width, icon.height), new Vector2(0.5f, 0.5f));
 		return mySprite;
 	}
@@ -362,6 +372,7 @@ public class Ranking : MonoBehaviour
 	private void OnDestroy()
 	{
 		Debug.Log("OnDestroy()");
+		foreach (Texture2D icon in icons) Destroy(icon);
 		Resources.UnloadUnusedAssets();
 	}
 

@@ -1,5 +1,6 @@
 // Jobs 1-3 (start-up, new player, returning player) played through the host's scenes, as typed commands.
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests;
@@ -111,6 +112,22 @@ public class StartupTests : HostTest
         var items = t["MyItems"].AsArray().Single(i => (int)i["UserId"] == (int)user["UserId"]);
         Assert.Equal("2", (string)items["PossessionItemListStr_Tops"]);
         Assert.Equal("0", (string)items["PossessionItemListStr_Face_Acc"]);
+    }
+
+    // 問い合わせが終わる前に (同じフレームで) 茨城県、千葉県と押すと、千葉県のキャラクターだけが並ぶ
+    [Fact]
+    public void QuickPrefectureClicksListOnlyTheLastPrefecturesCharacters()
+    {
+        using var s = Launch();
+        Do(s, "click MessageBox(Clone)/OKButton", "wait 1", "click Canvas_Title/SafeArea/TouchButton", "type NameInput(Clone)/InputField たろう",
+            "click NameInput(Clone)/OKButton", "click MessageBox(Clone)/YesButton", "wait 1", "click Areas/Area2");
+        var buttons = GameObject.Find("PrefectureButtons").transform;
+        buttons.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        buttons.GetChild(4).GetComponent<Button>().onClick.Invoke();
+        s.Run("wait 1");
+        var screen = Screen(s);
+        Assert.Contains("Content/CharacterNode(Clone)  (03_12_01)", screen);
+        Assert.DoesNotContain("CharacterNode(Clone)[", screen);
     }
 
     [Fact]
