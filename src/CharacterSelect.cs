@@ -484,7 +484,7 @@ public class CharacterSelect : MonoBehaviour
 			foreach( string line in data )
 			{
 				if(line == "") continue;
-				if(str.Contains("(")) continue;
+				if(line.Contains("(")) continue;
 				json += line;
 			}
 			

@@ -357,9 +357,8 @@ public class GameManager : MonoBehaviour
 
                 foreach (string s in splitStr)
                 {
-                    // Skips blank lines and joins the rest into one JSON string; lines are joined
-                    // without separators.
-                    if (s != "" && !str.Contains("("))
+                    // 空行と「(」を含む行を飛ばし、残りを区切りなしで一つのJSON文字列につなぐ
+                    if (s != "" && !s.Contains("("))
                         formatted += s;
                 }
                 // 値を格納する

@@ -339,9 +339,8 @@ public class PictureBook : MonoBehaviour
                 foreach (var data in datas)
                 {
                     if (data == "") { continue; }
-                    // Same filter as in LoadAsset: an id containing "(" yields an empty JSON
-                    // string.
-                    if(myCharacterId.Contains("(")){continue;}
+                    // LoadAsset と同じく「(」を含む行を飛ばす
+                    if(data.Contains("(")){continue;}
                     json += data;
                     
                 }
@@ -491,8 +490,8 @@ public class PictureBook : MonoBehaviour
             foreach (var data in datas)
             {
                 if (data == "") { continue; }
-                // Ids containing "(" contribute no lines, so the JSON stays empty for them.
-                if(str.Contains("(")){continue;}
+                // 「(」を含む行は JSON に入れない
+                if(data.Contains("(")){continue;}
                 json += data;
                 
             }
