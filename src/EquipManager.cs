@@ -166,10 +166,8 @@ public class EquipManager : SingletonMonoBehaviour<EquipManager> {
         foreach (Transform child in mesh.transform) {
 
             if (child.tag == tag) {
-                // This changes sharedMaterial, so the hue applies to every renderer using that
-                // material, including other models shown at the same time, and not only to this
-                // child.
-                Material mat = child.GetComponent<SpriteMeshInstance>().sharedMaterial;
+                // 部位ごとのマテリアルを変更する（共有マテリアルだと同時に表示している他のモデルの色相も変わる）
+                Material mat = child.GetComponent<SpriteMeshInstance>().material;
 
                 mat.SetFloat("_Hue", param.hue);
                 mat.SetFloat("_Sat", param.saturation);
@@ -702,8 +700,9 @@ public class EquipManager : SingletonMonoBehaviour<EquipManager> {
     /// </summary>
     public void ConfirmEquip() {
 
-        // ユーザーデータの更新
-        GameData.UserData.EquipData = tmpEquipData;
+        // ユーザーデータの更新（テンポラリと同じオブジェクトにならないよう複製する。髪色は参照で比べるので同じものを渡す）
+        GameData.UserData.EquipData = JsonUtility.FromJson<EquipData>(JsonUtility.ToJson(tmpEquipData));
+        GameData.UserData.EquipData.HairHueParam = tmpEquipData.HairHueParam;
 
         // ユーザーデータのローカル保存
         SaveData.SetClass("EquipData", GameData.UserData.EquipData);

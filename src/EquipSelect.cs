@@ -41,17 +41,18 @@ public class EquipSelect : MonoBehaviour
         GameData.UserData.EquipData.Shoes = num;
         GameData.UserData.EquipData.Socks = num;
 
-        GameData.UserData.MyItemData.PossessionItemList_Tops.Add(num);
-        GameData.UserData.MyItemData.PossessionItemList_Hair_Front.Add(num);
-        GameData.UserData.MyItemData.PossessionItemList_Hair_Back.Add(num);
-        GameData.UserData.MyItemData.PossessionItemList_Eye.Add(num);
-        GameData.UserData.MyItemData.PossessionItemList_Mouth.Add(num);
-        GameData.UserData.MyItemData.PossessionItemList_Bottoms.Add(num);
-        GameData.UserData.MyItemData.PossessionItemList_Shoes.Add(num);
-        GameData.UserData.MyItemData.PossessionItemList_Socks.Add(num);
+        // 決定をやり直しても重複しないよう、選んだものだけのリストにする
+        GameData.UserData.MyItemData.PossessionItemList_Tops = new List<int> { num };
+        GameData.UserData.MyItemData.PossessionItemList_Hair_Front = new List<int> { num };
+        GameData.UserData.MyItemData.PossessionItemList_Hair_Back = new List<int> { num };
+        GameData.UserData.MyItemData.PossessionItemList_Eye = new List<int> { num };
+        GameData.UserData.MyItemData.PossessionItemList_Mouth = new List<int> { num };
+        GameData.UserData.MyItemData.PossessionItemList_Bottoms = new List<int> { num };
+        GameData.UserData.MyItemData.PossessionItemList_Shoes = new List<int> { num };
+        GameData.UserData.MyItemData.PossessionItemList_Socks = new List<int> { num };
         // Accessory lists get item 0, not the chosen number.
-        GameData.UserData.MyItemData.PossessionItemList_Face_Acc.Add(0);
-        GameData.UserData.MyItemData.PossessionItemList_Hair_Acc.Add(0);
+        GameData.UserData.MyItemData.PossessionItemList_Face_Acc = new List<int> { 0 };
+        GameData.UserData.MyItemData.PossessionItemList_Hair_Acc = new List<int> { 0 };
 
         // The server insert comes first. The local save and the move to Home happen only if it
         // succeeds.

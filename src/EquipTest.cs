@@ -244,9 +244,8 @@ public class EquipTest : MonoBehaviour
                     (assetBundleName, asset) =>
                     {
                         Debug.Log("アセットの読み込み 成功");
-                        // The load may complete after this node was destroyed by a later category
-                        // switch. In that case the transform access would fail on a destroyed
-                        // object.
+                        // カテゴリ切り替えで既に削除されたノードには何もしない
+                        if (node == null) return;
                         node.transform.Find("icon").GetComponent<Image>().sprite = asset;
                     },
                     (assetBundleName, error, reason, status) =>

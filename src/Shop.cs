@@ -482,6 +482,8 @@ public class Shop : MonoBehaviour
                 var url = "Assets/AssetBundleMaterials/EquipData/Icon/" + partname + "/" + string.Format("{0:0000}", element.ItemId) + "_" + partname + "_icon.png";
                 Autoya.AssetBundle_LoadAsset<Sprite>(url, (name, sprite) => {
                     Debug.Log("アセットの読み込み 成功");
+                    //タブ切り替えで既に削除されたノードには何もしない
+                    if (node == null) return;
                     node.transform.Find("icon").GetComponent<Image>().sprite = sprite;
                 },
                 (name, error, reason, afStatus) => {
@@ -582,6 +584,8 @@ public class Shop : MonoBehaviour
                 var url = "Assets/AssetBundleMaterials/EquipData/Icon/" + partname + "/" + string.Format("{0:0000}", element.ItemId) + "_" + partname + "_icon.png";
                 Autoya.AssetBundle_LoadAsset<Sprite>(url, (name, sprite) => {
                     Debug.Log("アセットの読み込み 成功");
+                    //タブ切り替えで既に削除されたノードには何もしない
+                    if (node == null) return;
                     node.transform.Find("icon").GetComponent<Image>().sprite = sprite;
                 },
                 (name, error, reason, afStatus) => {

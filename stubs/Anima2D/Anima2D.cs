@@ -10,5 +10,16 @@ namespace Anima2D
         public SpriteMesh spriteMesh;
         public Color color = new Color(1f, 1f, 1f, 1f);
         public Material sharedMaterial;
+
+        // Renderer.material と同じ: 初めて読んだときに共有マテリアルを複製し、この部位だけのものにする
+        [System.NonSerialized] Material instance;
+        public Material material
+        {
+            get
+            {
+                if (sharedMaterial != null && sharedMaterial != instance) sharedMaterial = instance = new Material(sharedMaterial);
+                return sharedMaterial;
+            }
+        }
     }
 }

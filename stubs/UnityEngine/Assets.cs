@@ -210,6 +210,13 @@ namespace UnityEngine
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Texture mainTexture { get; }
+        public Material() { }
+        // 複製 (Renderer.material が使う)
+        public Material(Material source)
+        {
+            objName = source.objName;
+            foreach (var pair in source.floats) floats[pair.Key] = pair.Value;
+        }
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
     }

@@ -41,6 +41,9 @@ public class AvatarShopTests : HostTest
             screen = s.Run("screen");
             Shows(screen, "TypeText  \"はだのいろ\"", "Player/mesh/tops_body  <0003_tops_body_spritemesh>",
                 "Player/mesh/hair_back_01  <0002_hair_back_01_spritemesh hue 0.3>", "Player/mesh/skin  < color RGBA(0.700, 0.500, 0.350, 1.000)>");
+            // 同じマテリアルを持つ別のモデル (複製) に別の髪色を着せても、自分の髪色は変わらない
+            EquipManager.Instance.ChangeHairColor(UnityEngine.Object.Instantiate(GameData.PlayerMeshObject), new HueParam(0.6f, 1, 1));
+            Assert.Contains("Player/mesh/hair_back_01  <0002_hair_back_01_spritemesh hue 0.3>", s.Run("screen"));
 
             Do(s, "click SceneButtonCanvas/HomeButton");
             Ask(s, "YesButton");
@@ -69,6 +72,21 @@ public class AvatarShopTests : HostTest
         Assert.Equal(scene, s.ActiveScene);
         Assert.Equal(new Color(1, 1, 1), SaveData.GetClass("EquipData", new EquipData()).SkinColor);
         Assert.Equal("1/1/1", (string)Entry()["SkinColorStr"]);
+    }
+
+    // 衣装を決めたあと、通信エラーで読み直せなかったきせかえ画面でも、変えて出るときは聞く
+    [Fact]
+    public void ChangesAfterAConfirmAreStillAskedAbout()
+    {
+        using var s = NewPlayer();
+        Go(s, "SceneButtonCanvas/AvatarButton", "08_Avatar");
+        Do(s, "click Canvas/SafeArea/TypeButton", "click TypeButtons/SkinColor", "click SkinColor/Color3", "click Canvas/SafeArea/ShopButton");
+        Ask(s, "YesButton");
+        s.Server.Stop();
+        Go(s, "Canvas/SafeArea/BackButton", "08_Avatar");
+        Do(s, "click MessageBox(Clone)/OKButton", "click Canvas/SafeArea/TypeButton", "click TypeButtons/SkinColor", "click SkinColor/Color1",
+            "click SceneButtonCanvas/HomeButton");
+        Assert.Contains("MessageBox(Clone)/Message  \"この衣装で\\nいいですか？\"", s.Run("screen"));
     }
 
     [Fact]

@@ -130,6 +130,28 @@ public class StartupTests : HostTest
         Assert.DoesNotContain("CharacterNode(Clone)[", screen);
     }
 
+    // 衣装の登録が通信エラーになったあと選び直しても、持ち物は選び直した衣装だけ
+    [Fact]
+    public void OutfitChosenAgainAfterAFailedSaveIsOwnedOnce()
+    {
+        using var s = Launch();
+        Do(s, "click MessageBox(Clone)/OKButton", "wait 1", "click Canvas_Title/SafeArea/TouchButton", "type NameInput(Clone)/InputField たろう",
+            "click NameInput(Clone)/OKButton", "click MessageBox(Clone)/YesButton", "wait 1", "click Areas/Area2", "click PrefectureButton(Clone)[4]",
+            "click CharacterNode(Clone)", "click DecisionButton", "click MessageBox(Clone)/YesButton", "wait 1");
+        s.Server.Stop();
+        Do(s, "click Equip3", "click MessageBox(Clone)/YesButton");
+        Assert.Contains("\"通信エラーが発生しました。", Screen(s));
+        var server = GameServer.Server.Start(Path.Combine(dir, "server"), new Uri(s.Server.Url).Port);
+        try
+        {
+            Do(s, "click MessageBox(Clone)/OKButton", "click Equip2", "click MessageBox(Clone)/YesButton", "wait 1");
+            Assert.Equal("06_Home", s.ActiveScene);
+        }
+        finally { server.Stop(); }
+        Assert.Equal("2", (string)Items()["PossessionItemListStr_Tops"]);
+        Assert.Equal("0", (string)Items()["PossessionItemListStr_Face_Acc"]);
+    }
+
     [Fact]
     public void ReturningPlayerGoesFromTheTitleToHome()
     {
