@@ -330,7 +330,8 @@ public class CharacterSelect : MonoBehaviour
 		else
 		{
 			//もしクリックしたキャラクターがマイキャラリストにいなかったら
-			GameData.UserData.MyCharacterDataList.Add(GameData.UserData.GetCharacterUniqId());
+			if(!GameData.UserData.MyCharacterDataList.Contains(GameData.UserData.GetCharacterUniqId()))
+				GameData.UserData.MyCharacterDataList.Add(GameData.UserData.GetCharacterUniqId());
 
 			yield return StartCoroutine(SingletonMonoBehaviour<DBAccessManager>.Instance.UpdateMyCharacterData());
 			if (SingletonMonoBehaviour<DBAccessManager>.Instance.ErrFlg)

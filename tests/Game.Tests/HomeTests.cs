@@ -84,7 +84,11 @@ public class HomeTests : HostTest
     [Fact]
     public void ACharacterNoLongerOfferedLeadsBackToAreaSelect()
     {
-        using var s = ReturningWith(t => t["Characters"].AsArray().Remove(t["Characters"].AsArray().First(c => (string)c["UniqId"] == "03_12_01")));
+        using var s = ReturningWith(t =>
+        {
+            t["Characters"].AsArray().Remove(t["Characters"].AsArray().First(c => (string)c["UniqId"] == "03_12_01"));
+            t["Users"][0]["MyCharacterDataListStr"] = "03_12_01,03_08_01";
+        });
         Assert.Contains("\"あなたのキャラクターは\\n使用出来なくなりました。\"", s.Run("screen"));
         Do(s, "click MessageBox(Clone)/OKButton", "wait 1");
         Assert.Equal("04_SelectArea", s.ActiveScene);
@@ -92,6 +96,8 @@ public class HomeTests : HostTest
         Do(s, "click Areas/Area2", "click CharacterNode(Clone)", "click DecisionButton", "click MessageBox(Clone)/YesButton", "wait 1");
         Assert.Equal("06_Home", s.ActiveScene);
         Assert.Equal((3, 8, 1), ((int)User()["RegionId"], (int)User()["PrefecturesId"], (int)User()["CharacterId"]));
+        // もう持っているキャラクターを選び直しても、二つ目は加わらない
+        Assert.Equal("03_12_01,03_08_01", (string)User()["MyCharacterDataListStr"]);
     }
 
     // ルーレットを回してタッチし、止まるまで待つ。出た賞品が所持金か再戦チケットに加わって保存されたか
