@@ -36,7 +36,6 @@ public class AppVersionCheck : MonoBehaviour
 		string str = "";
 		userVersion =  AppVersionCheck_Android.GetVersionCode_Android();
 
-		str = userVersion.ToString();
 		str = userVersion / 10000 + "." + userVersion / 100 % 100 + "." + userVersion % 100;
 
 
