@@ -22,8 +22,8 @@ public class ButtonInfo : MonoBehaviour {
         GameObject parent = gameObject.transform.parent.gameObject;
         // Parent and child names must end in digits once the common prefixes are stripped, or
         // int.Parse throws.
-        string parent_name = gameObject.transform.parent.gameObject.name.Replace(scroll_node.PARENT_COMMON_NAME, "");
-        string child_name = gameObject.gameObject.name;
+        string parent_name = parent.name.Replace(scroll_node.PARENT_COMMON_NAME, "");
+        string child_name = gameObject.name;
         child_name = child_name.Replace(scroll_node.CHAR_COMMON_NAME, "");
 
         // Four buttons per row; for example row 2, column 3, page 1 with 20 buttons per page gives

@@ -6,9 +6,9 @@ public class Buttons : MonoBehaviour {
     {
         // Every direct child must carry a Button, or the GetComponent result is null and the
         // assignment throws.
-        foreach(var item in gameObject.GetComponentInChildren<Transform>())
+        foreach(Transform item in gameObject.GetComponentInChildren<Transform>())
         {
-            ((Transform)item).GetComponent<UnityEngine.UI.Button>().interactable = true;
+            item.GetComponent<UnityEngine.UI.Button>().interactable = true;
         }
     }
 
@@ -17,9 +17,9 @@ public class Buttons : MonoBehaviour {
     /// </summary>
     public void Disable()
     {
-        foreach(var item in gameObject.GetComponentInChildren<Transform>())
+        foreach(Transform item in gameObject.GetComponentInChildren<Transform>())
         {
-            ((Transform)item).GetComponent<UnityEngine.UI.Button>().interactable = false;
+            item.GetComponent<UnityEngine.UI.Button>().interactable = false;
         }
     }
 }

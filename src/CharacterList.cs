@@ -14,7 +14,7 @@ public class CharacterList : MonoBehaviour
 	void Start()
 	{	
 		//テキストオブジェクト取得
-		ListText = (TMPro.TextMeshProUGUI)(transform.Find("Scroll View/Viewport/Content/Text").GetComponent<TMPro.TextMeshProUGUI>());
+		ListText = transform.Find("Scroll View/Viewport/Content/Text").GetComponent<TMPro.TextMeshProUGUI>();
 		//キャラクターリストテキストを読み取る
 		StartCoroutine(LoadCharacterText());
 	}

@@ -672,7 +672,7 @@ public class EquipManager : SingletonMonoBehaviour<EquipManager> {
     /// <returns>テンポラリユーザーデータとユーザーデータを比較して差異があるか</returns>
     public bool CheckEquipDifference() {
         // Returns true as soon as any field differs from the committed outfit. HairHueParam is
-        // compared with a cast to object, so it counts as a difference unless both fields refer to
+        // compared by reference, so it counts as a difference unless both fields refer to
         // the same instance.
         if (tmpEquipData.Hair_Front != GameData.UserData.EquipData.Hair_Front ||
             tmpEquipData.Hair_Back != GameData.UserData.EquipData.Hair_Back ||
@@ -686,7 +686,7 @@ public class EquipManager : SingletonMonoBehaviour<EquipManager> {
             tmpEquipData.Shoes != GameData.UserData.EquipData.Shoes ||
             tmpEquipData.HairColor != GameData.UserData.EquipData.HairColor ||
             tmpEquipData.SkinColor != GameData.UserData.EquipData.SkinColor ||
-            (object)tmpEquipData.HairHueParam != (object)GameData.UserData.EquipData.HairHueParam) {
+            tmpEquipData.HairHueParam != GameData.UserData.EquipData.HairHueParam) {
 
             return true;
 

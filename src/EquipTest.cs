@@ -227,7 +227,7 @@ public class EquipTest : MonoBehaviour
             foreach(var num in ItemList)
             {
                 /* 生成 */
-                GameObject node = Instantiate(nodePrefab, nodeParent.transform) as GameObject;
+                GameObject node = Instantiate(nodePrefab, nodeParent.transform);
 
                 /* ボタンにデリゲートメソッドを登録 */
                 node.GetComponent<Button>().onClick.AddListener(() =>

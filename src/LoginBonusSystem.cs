@@ -96,7 +96,7 @@ public class LoginBonusSystem : MonoBehaviour
                     isMove = false;
                     // The lit node's index is also the index into RewardsItemDataList, because
                     // nodes are built in list order.
-                    StartCoroutine(Rewards((int)getItemValue));
+                    StartCoroutine(Rewards(getItemValue));
                 }
             }
         }

@@ -309,7 +309,7 @@ public class PictureBook : MonoBehaviour
 
             // The id is split into region, prefecture and character numbers, kept for
             // ConfirmMoving.
-            var strs = uniqId.Split(char.Parse("_"));
+            var strs = uniqId.Split('_');
             movingID = new int[3]{int.Parse(strs[0]),int.Parse(strs[1]),int.Parse(strs[2])};
             Debug.Log(currentCharacterNum);
         }
@@ -378,7 +378,7 @@ public class PictureBook : MonoBehaviour
     private void ExecuteProcess(int num, string id)
     {
         //ユニークID
-        var strs = id.Split(char.Parse("_"));
+        var strs = id.Split('_');
         var ticketNum = int.Parse(strs[1]);
         // The middle part of the id "region_prefecture_character" is the 1-based prefecture
         // number, so prefecture 13 spends ticket slot 12.

@@ -328,7 +328,7 @@ public class Player : MonoBehaviour
                     animator.SetTrigger("Danger_Front");
                 }
 
-                if ((miss == loseMissCount))
+                if (miss == loseMissCount)
                 {
                     animator.SetBool("Death_Front", true);
                     isLose = true;
@@ -434,7 +434,7 @@ public class Player : MonoBehaviour
             float atk_self = 0;
 
             /* クリティカル判定 */
-            float rate_critical = (float)criticalRate * 0.01f;   // クリティカル発生率を％から小数に変換
+            float rate_critical = criticalRate * 0.01f;   // クリティカル発生率を％から小数に変換
             float num = UnityEngine.Random.Range(0f, 1f);   // 0～1で乱数生成
             // True with a 30% chance. The critical multiplier is then uniform in 1.1..1.5, so 30
             // attack deals 33..45.
@@ -442,14 +442,14 @@ public class Player : MonoBehaviour
             {
                 Debug.Log("クリティカル");
                 float mul_critical = UnityEngine.Random.Range(1.1f, 1.5f);  // ダメージの倍率
-                atk_self = (float)attack * mul_critical;
+                atk_self = attack * mul_critical;
             }
             else
             {
                 Debug.Log("通常");
                 atk_self = attack;
             }
-            Debug.Log((float)atk_self);
+            Debug.Log(atk_self);
 
 
 

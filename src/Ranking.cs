@@ -104,7 +104,7 @@ public class Ranking : MonoBehaviour
 
 		// Captured before the ranking fetches, while mesh still shows the player; InstantiateNode
 		// later re-equips mesh for every other entry.
-		Sprite mySprite = (CreateIconSprite());
+		Sprite mySprite = CreateIconSprite();
 		switch (type)
 		{
 			case RankingType.Ranking:

@@ -19,7 +19,7 @@ public class SetAspect : MonoBehaviour
 		// Only the viewport width changes. On a 1536x2048 screen: 0.5625 / 0.75 = 0.75 width, with
 		// 0.125 fringe on each side.
 		float screenAspect = (float)Screen.width / (float)Screen.height;
-		float targetAspect = (float)width / (float)height / screenAspect;
+		float targetAspect = width / height / screenAspect;
 		float fringe = (1.0f - targetAspect) / 2.0f;
 		camera.rect = new Rect(fringe, 0, targetAspect, 1);
     }

@@ -45,6 +45,6 @@ public class TestButton : MonoBehaviour {
         int x = (int)Mathf.Floor(pixelUV.x);
         int y = (int)Mathf.Floor(pixelUV.y);
 
-        Debug.Log("Texture Name : " + hit.transform.gameObject.name + ", u=" + pixelUV.x + ", v=" + pixelUV.y + ", w=" + tex.width + ", h=" + tex.height + ", " + tex.GetPixel((int)x, (int)y));
+        Debug.Log("Texture Name : " + hit.transform.gameObject.name + ", u=" + pixelUV.x + ", v=" + pixelUV.y + ", w=" + tex.width + ", h=" + tex.height + ", " + tex.GetPixel(x, y));
     }
 }
