@@ -63,7 +63,7 @@ public class Database : SingletonMonoBehaviour<Database> {
 	public static int MaxAreaLenth = 8;
 	
 		//エリア毎のIDのオフセット用
-    public static int[] AreaLenth = { 1, 6, 7, 9, 7, 5, 4, 8 };
+    public static int[] AreaLenth = { VOLUME_HOKKAIDOU, VOLUME_TOUHOKU, VOLUME_KANTOU, VOLUME_TYUBU, VOLUME_KINKI, VOLUME_TYUGOKU, VOLUME_SHIKOKU, VOLUME_KYUSH };
     /// <summary>
     /// regionId is one-based; 0 or a value over 8 throws.
     /// </summary>

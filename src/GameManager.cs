@@ -319,7 +319,7 @@ public class GameManager : MonoBehaviour
         // A draw round adds a win to both players, so two drawn rounds can leave both at 2; that
         // case is checked first and treated as a loss popup, even though GetGameWinner would
         // return hum.
-        if (hum.wins == 2 && cpu.wins == 2)
+        if (hum.wins == numRoundsToWin && cpu.wins == numRoundsToWin)
         {
             GameFnishPopup(false);
         }
@@ -893,7 +893,7 @@ public class GameManager : MonoBehaviour
     void UpdateData()
     {
         // 引き分け
-        if (hum.wins == 2 && cpu.wins == 2)
+        if (hum.wins == numRoundsToWin && cpu.wins == numRoundsToWin)
         {
             GameDraw();
             // スコアの加算
@@ -953,7 +953,7 @@ public class GameManager : MonoBehaviour
         Write_Win_Message(HUMCharacterData.win_message[UnityEngine.Random.Range(0, NeedCharacterData.MESSAGE_MAX)], 0);
 
         // レーティングが19超えてたらそれ以上は上がらないに設定
-        int levelTmp = GameData.UserData.UserLevel + basicPoint_Lose;
+        int levelTmp = GameData.UserData.UserLevel + 10;
         if(levelTmp > 19)
         {
             levelTmp = 19;
@@ -1342,7 +1342,7 @@ public class GameManager : MonoBehaviour
         {
             // A 2-2 finish also sets gameWinner to hum, because hum is first in players; this line
             // keeps that case from counting as a win.
-            if (hum.wins == 2 && cpu.wins == 2) return false;
+            if (hum.wins == numRoundsToWin && cpu.wins == numRoundsToWin) return false;
             return true;
         }
 

@@ -203,8 +203,8 @@ public class PictureBook : MonoBehaviour
         }
 
         // One ticket node per prefecture; sprites are named list_ticket01 to list_ticket47.
-        nodeArray_Ticket = new GameObject[47];
-        for(int i = 0; i < 47; i++){
+        nodeArray_Ticket = new GameObject[Database.PrefectureDataSize];
+        for(int i = 0; i < Database.PrefectureDataSize; i++){
             GameObject node = Instantiate(this.nodePrefab_Ticket, nodeParent_Ticket.transform);
             node.transform.Find("TicketImage").GetComponent<Image>().sprite
             = Resources.Load("UI/09_PictureBook/list_ticket" + $"{i + 1:00}", typeof(Sprite)) as Sprite;
