@@ -409,8 +409,6 @@ public class GameManager : MonoBehaviour
             continueMessageBox.SetActive(false);
             loseMessageBox.SetActive(false);
 
-            Image[] characterImg= { HUMMatchingCharacterImg, CPUMatchingCharacterImg };
-
             for (int i = 0; i < players.Length; i++)
             {
                 players[i].SetAnimatorController(AnimatorControllerType.Standing);
@@ -759,8 +757,7 @@ public class GameManager : MonoBehaviour
             // each entry fires only once because count moves past it.
             if (count != UseTimeTable.Length && timer.GetTime() == UseTimeTable[count])
             {
-                int alphaStartOrCenterOrEnd;
-                alphaStartOrCenterOrEnd = count++;
+                count++;
                 yellObj[AvatarNumber].SetActive(true);
 
                 float alpha = 1f;

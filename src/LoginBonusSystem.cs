@@ -213,9 +213,9 @@ public class LoginBonusSystem : MonoBehaviour
         // Removes the nodes from an earlier spin before building new ones.
         if (nodes != null)
         {
-            for (var node = 0; node < nodes.Length; node++)
+            for (var i = 0; i < nodes.Length; i++)
             {
-                Destroy(nodes[node]);
+                Destroy(nodes[i]);
             }
         }
 

@@ -64,15 +64,15 @@ public class Ranking : MonoBehaviour
 	//ボタン制御
 	private void RankingButtonOnClick(RankingType type)
 	{
-		Button[] enemyButtons = { entiretyButton, interiorButton, prefecturesButton };
+		Button[] tabButtons = { entiretyButton, interiorButton, prefecturesButton };
 		// Stopping all coroutines cancels an earlier tab's fetch or node build, so two lists never
 		// fill nodeArray at once. It also stops Start's period-text fetch if that has not finished
 		// yet.
 		StopAllCoroutines();
 		StartCoroutine(CreateRanking(type));
-		for (int i = 0; i < enemyButtons.Length; i++)
+		for (int i = 0; i < tabButtons.Length; i++)
 		{
-			enemyButtons[i].gameObject.GetComponent<Image>().sprite = offSprite;
+			tabButtons[i].gameObject.GetComponent<Image>().sprite = offSprite;
 		}
 		switch (type)
 		{

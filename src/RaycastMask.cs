@@ -32,8 +32,8 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
         // width 100, lp.x of -50 becomes 0.
         Vector2 p = new Vector2(lp.x + t.pivot.x * t.rect.width, lp.y + t.pivot.y * t.rect.height);
 
-        Rect ux = _sprite.textureRect;
-        Rect vt = t.rect;
+        Rect textureRect = _sprite.textureRect;
+        Rect maskRect = t.rect;
         int x = 0, y = 0;
         switch (_image.type)
         {
@@ -41,8 +41,8 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
             case Image.Type.Simple:
             default:
                 // Scales the rect position linearly onto the sprite's texture rect.
-                x = Mathf.FloorToInt(ux.x + ux.width * p.x / vt.width);
-                y = Mathf.FloorToInt(ux.y + ux.height * p.y / vt.height);
+                x = Mathf.FloorToInt(textureRect.x + textureRect.width * p.x / maskRect.width);
+                y = Mathf.FloorToInt(textureRect.y + textureRect.height * p.y / maskRect.height);
                 break;
 
             // マスクが9Slicedの場合のテクスチャの参照位置を求める
@@ -50,18 +50,18 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
                 // Borders stay at a 1:1 pixel mapping and only the centre band is stretched.
                 Vector4 bd = _sprite.border;
                 if (p.x < bd.x)
-                    x = Mathf.FloorToInt(ux.x + p.x);
-                else if (p.x > vt.width - bd.z)
-                    x = Mathf.FloorToInt(ux.x + ux.width - (vt.width - p.x));
+                    x = Mathf.FloorToInt(textureRect.x + p.x);
+                else if (p.x > maskRect.width - bd.z)
+                    x = Mathf.FloorToInt(textureRect.x + textureRect.width - (maskRect.width - p.x));
                 else
-                    x = Mathf.FloorToInt(ux.x + bd.x + (p.x - bd.x) / (vt.width - bd.x - bd.z) * (ux.width - bd.x - bd.z));
+                    x = Mathf.FloorToInt(textureRect.x + bd.x + (p.x - bd.x) / (maskRect.width - bd.x - bd.z) * (textureRect.width - bd.x - bd.z));
 
                 if (p.y < bd.y)
-                    y = Mathf.FloorToInt(ux.y + p.y);
-                else if (p.y > vt.height - bd.w)
-                    y = Mathf.FloorToInt(ux.y + ux.height - (vt.height - p.y));
+                    y = Mathf.FloorToInt(textureRect.y + p.y);
+                else if (p.y > maskRect.height - bd.w)
+                    y = Mathf.FloorToInt(textureRect.y + textureRect.height - (maskRect.height - p.y));
                 else
-                    y = Mathf.FloorToInt(ux.y + bd.y + (p.y - bd.y) / (vt.height - bd.y - bd.w) * (ux.height - bd.y - bd.w));
+                    y = Mathf.FloorToInt(textureRect.y + bd.y + (p.y - bd.y) / (maskRect.height - bd.y - bd.w) * (textureRect.height - bd.y - bd.w));
                 break;
         }
 
