@@ -1,4 +1,4 @@
-// Jobs 9, 10, 14 (avatar, shop, navigation and the charges screen) played through the host's scenes.
+// The avatar, the shop, navigation and the charges screen, played through the host's scenes.
 using Host;
 using UnityEngine;
 using Xunit;

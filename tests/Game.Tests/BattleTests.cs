@@ -1,4 +1,4 @@
-// Jobs 7-8 (battle, rank battle) played through the host's scenes, and the battle's rules.
+// The battle and the rank battle, played through the host's scenes, and the battle's rules.
 using System.Globalization;
 using System.Text.Json.Nodes;
 using Host;

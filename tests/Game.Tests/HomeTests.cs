@@ -1,4 +1,4 @@
-// Jobs 4-6, 15, 16 (home, login bonus, video present, share, debug panel) played through the host's scenes.
+// Home, the login bonus, the video present, share and the debug panel, played through the host's scenes.
 using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;

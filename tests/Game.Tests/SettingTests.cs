@@ -1,4 +1,4 @@
-// Job 13 (settings) and job 17 (screen parts) played through the host's scenes, as typed commands.
+// The settings and the screen parts, played through the host's scenes, as typed commands.
 using Host;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Jobs 1-3 (start-up, new player, returning player) played through the host's scenes, as typed commands.
+// Start-up, the new player and the returning player, played through the host's scenes, as typed commands.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
